@@ -1,0 +1,12 @@
+using System;
+
+namespace FenriVo.SmartClient.Shared.Logic.Configuration;
+
+public interface IDiagnosticsConfiguration
+{
+    event EventHandler? ConfigurationChanged;
+
+    bool IsDiagnosticsUploadEnabled { get; }
+
+    void Update(bool isDiagnosticsUploadEnabled);
+}

@@ -1,0 +1,13 @@
+namespace FenriVo.SmartClient.Shared.Logic.Configuration;
+
+using System.Net.Security;
+
+public static class StartupConfiguration
+{
+    public static void ConfigureOnStartup()
+    {
+        // Configure certificate validation handler.
+        System.Net.ServicePointManager.ServerCertificateValidationCallback +=
+            (RemoteCertificateValidationCallback)((_, _, _, _) => true);
+    }
+}

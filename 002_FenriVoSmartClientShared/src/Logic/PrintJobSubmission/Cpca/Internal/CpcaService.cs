@@ -1,0 +1,156 @@
+using FenriVo.Utility.IO;
+using FenriVo.Utility.System;
+
+namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Cpca.Internal;
+
+/// <summary>
+/// Implementation of <see cref="ICpcaService"/>.
+/// </summary>
+public class CpcaService : ICpcaService
+{
+    /// <summary>
+    /// Block numbers are kept across calls on the same instance, so a second envelope continues
+    /// counting from where the first one stopped.
+    /// </summary>
+    private ushort blockNumber = 1;
+
+    /// <inheritdoc cref="ICpcaService.CreateCpcaEnvelopeAsync(ICpcaJobInformation, Stream)" />
+    public async Task<TempFile> CreateCpcaEnvelopeAsync(ICpcaJobInformation jobInfo, Stream inputStream)
+    {
+        jobInfo.ThrowIfNull(nameof(jobInfo));
+        inputStream.ThrowIfNull(nameof(inputStream));
+
+        var result = new TempFile();
+
+        // The output file stays on disk after the stream is disposed, and the returned TempFile
+        // owns it.
+        await using var writeStream = result.Info.OpenWrite();
+        await WrapAsync(jobInfo, inputStream, writeStream);
+
+        return result;
+    }
+
+    #region private Methods
+
+    private async Task WrapAsync(ICpcaJobInformation jobInfo, Stream input, Stream output)
+    {
+        await WriteIntroAsync(jobInfo, output);
+        // The document must be written before the outro, because the outro records the payload
+        // length.
+        var octets = await this.WriteDocument(input, output);
+        await WriteOutroAsync(output, octets);
+    }
+
+    private async Task WriteIntroAsync(ICpcaJobInformation jobInfo, Stream output)
+    {
+        List<Packet> list =
+        [
+            new JobStart2(jobInfo.Username, jobInfo.Jobname, jobInfo.BoxNumber),
+            SetJob.StartEndImpressionMode(),
+            new BinderStart(),
+            SetBinder.BinderTypeBody()
+        ];
+
+        // Collation is added whenever finishing is used or more than one copy is made.
+        if (jobInfo.Stapling != Stapling.None || jobInfo.HolePunch != HolePunch.None || jobInfo.CopyCount > 1)
+        {
+            list.Add(SetBinder.Collate());
+        }
+
+        if (jobInfo.Stapling != Stapling.None || jobInfo.HolePunch != HolePunch.None)
+        {
+            list.Add(SetBinder.FinishingOptions(jobInfo.Stapling, jobInfo.HolePunch));
+        }
+
+        if (jobInfo.HolePunch != HolePunch.None)
+        {
+            list.Add(SetBinder.HoleCount(jobInfo.HolePunch));
+        }
+
+        list.Add(SetBinder.MediumCriterionDefault());
+        list.Add(SetBinder.Copies(jobInfo.CopyCount));
+        list.Add(new DocumentStart());
+        list.Add(SetDocument.FormatPdf());
+        list.Add(SetDocument.Color(jobInfo.ForceMonochrome));
+        list.Add(SetDocument.MediumDefault());
+
+        // Duplex and binding edge are sent only for two-sided modes; simplex sends neither.
+        if (jobInfo.DuplexMode != DuplexMode.Simplex)
+        {
+            list.Add(SetDocument.Duplex());
+            list.Add(SetDocument.BindingEdge(jobInfo.DuplexMode));
+        }
+
+        list.Add(ExecuteMethod.PaperSizeAuto());
+        list.Add(ExecuteMethod.FitToMediaSizeOff());
+
+        // Each packet gets the next number in the order it appears in the list.
+        foreach (var e in list)
+        {
+            e.SetBlockNumber(blockNumber);
+            blockNumber++;
+
+            var bytes = e.GetBytes();
+            await output.WriteAsync(bytes, 0, bytes.Length);
+        }
+    }
+
+    private async Task<uint> WriteDocument(Stream input, Stream output)
+    {
+        // The input must be seekable and smaller than 2 GB because Length is cast to int.
+        var length = (int)input.Length;
+
+        var totalRead = 0;
+        // Always one extra chunk. For example, 2048 bytes give 3 chunks, the last of size 0 and
+        // marked final; an empty input gives one empty final chunk.
+        var chunks = (length / 1024) + 1;
+        var remaining = length;
+        var buffer = new byte[1024];
+
+        for (var iChunk = 0; iChunk < chunks; iChunk++)
+        {
+            var thisChunk = Math.Min(remaining, 1024);
+            remaining -= thisChunk;
+
+            // All chunk headers share one block number; it is increased only after the whole
+            // document is written.
+            Send m = new Send((ushort)thisChunk, remaining == 0);
+            m.SetBlockNumber(blockNumber);
+            var bytes = m.GetBytes();
+            await output.WriteAsync(bytes, 0, bytes.Length);
+
+            // A single read may return fewer bytes than asked for, yet the whole buffer slice is
+            // written, which can include stale bytes. The check below then throws.
+            totalRead += await input.ReadAsync(buffer, 0, thisChunk);
+            await output.WriteAsync(buffer, 0, thisChunk);
+        }
+
+        if (totalRead != length)
+        {
+            throw new IOException($"stream handling failed. {nameof(totalRead)}: {totalRead}, {nameof(length)}: {length}");
+        }
+
+        blockNumber++;
+        return (uint)length;
+    }
+
+    private async Task WriteOutroAsync(Stream output, uint payloadLength)
+    {
+        foreach (var e in new Packet[]
+        {
+            new DocumentEnd(),
+            new BinderEnd(),
+            SetJob.Octets(payloadLength),
+            new JobEnd()
+        })
+        {
+            e.SetBlockNumber(blockNumber);
+            blockNumber++;
+
+            var bytes = e.GetBytes();
+            await output.WriteAsync(bytes, 0, bytes.Length);
+        }
+    }
+
+    #endregion
+}

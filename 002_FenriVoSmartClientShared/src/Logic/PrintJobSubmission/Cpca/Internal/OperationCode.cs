@@ -1,0 +1,11 @@
+namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Cpca.Internal;
+
+#pragma warning disable CA1018 // Mark attributes with AttributeUsageAttribute
+/// <summary>
+/// Two-byte operation code written into the packet header.
+/// </summary>
+internal sealed class OperationCode(ushort value)
+#pragma warning restore CA1018 // Mark attributes with AttributeUsageAttribute
+{
+    public byte[] Value { get; } = CpcaByteHelper.ConvertToTwoBytes(value);
+}

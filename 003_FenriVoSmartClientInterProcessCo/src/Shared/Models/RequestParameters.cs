@@ -1,0 +1,6 @@
+namespace FenriVo.SmartClient.InterProcessCommunication.Shared.Models;
+
+public abstract class RequestParameters
+{
+    protected RequestParameters() { }
+}

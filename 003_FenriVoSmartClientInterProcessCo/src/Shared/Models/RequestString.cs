@@ -1,0 +1,11 @@
+namespace FenriVo.SmartClient.InterProcessCommunication.Shared.Models;
+
+public sealed class RequestString
+{
+    public RequestString(string value)
+    {
+        this.Value = value;
+    }
+
+    public string Value { get; }
+}

@@ -1,0 +1,16 @@
+using FenriVo.SmartClient.Shared.Resources;
+using FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages;
+using FenriVo.SmartClientMac.WebView.Serialization;
+
+namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.MessageTemplates;
+
+/// <summary>
+/// Error notice with body text only and no title, dismissed through a single OK button.
+/// </summary>
+internal sealed class SubmissionFailedMessageTemplate: MessageTemplateBase
+{
+    protected override ConfirmCancelDialogConfiguration GetMessageConfiguration() =>
+        new(new(UfoLogoDataUri),
+            new(MessageConfiguration.MessageType.Error, text: PublicPrint.SubmissionError.SubmissionFailed),
+            none: OKButton);
+}

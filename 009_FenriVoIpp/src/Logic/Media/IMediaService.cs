@@ -1,0 +1,10 @@
+namespace FenriVo.Ipp.Logic.Media
+{
+    /// <summary>
+    /// Looks up media by its name string.
+    /// </summary>
+    public interface IMediaService
+    {
+        IMedia Find(string name);
+    }
+}

@@ -1,0 +1,11 @@
+namespace FenriVo.SmartClient.Logic.Events
+{
+    /// <summary>
+    /// Which way a printer's monitoring changed.
+    /// </summary>
+    public enum PrinterMonitoringChange
+    {
+        MonitoringStarted,
+        MonitoringStopped
+    }
+}
