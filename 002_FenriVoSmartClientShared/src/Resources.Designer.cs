@@ -403,6 +403,16 @@ namespace FenriVo.SmartClient.Shared {
                         return Resources.ResourceManager.GetString("203894", Resources.resourceCulture) ?? String.Empty;
                     }
                 }
+                public static string AlertMessageText {
+                    get {
+                        return Resources.ResourceManager.GetString("231153", Resources.resourceCulture)??String.Empty;
+                    }
+                }
+                public static string AlertInformativeText {
+                    get {
+                        return Resources.ResourceManager.GetString("231154", Resources.resourceCulture)??String.Empty;
+                    }
+                }
                 public static string SavePanelSaveButton {
 					get {
 						return Resources.ResourceManager.GetString("231155", Resources.resourceCulture)??String.Empty;

@@ -61,7 +61,7 @@ namespace FenriVo.AspNetCore.Formatters
         {
             // Formatters are tried in order, so one added after others is only chosen when the
             // earlier ones cannot read the content type.
-            options.InputFormatters.Add(new XmlSerializerInputFormatter());
+            options.InputFormatters.Add(new XmlSerializerInputFormatter(options));
 
             return options;
         }

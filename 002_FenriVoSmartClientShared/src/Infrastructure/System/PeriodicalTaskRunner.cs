@@ -12,8 +12,16 @@ namespace FenriVo.SmartClient.Shared.Infrastructure.System;
 public sealed class PeriodicalTaskRunner {
     public enum Continuation {
         Continue,
-        Stop
+        Stop,
+        /// <summary>Runs again after the usual pause.</summary>
+        Reschedule = Continue,
+        /// <summary>Ends the loop.</summary>
+        Terminate = Stop,
+        /// <summary>Runs again after the short pause <see cref="FastRetryInterval"/>.</summary>
+        RetryFast
     }
+
+    public static readonly TimeSpan FastRetryInterval = TimeSpan.FromSeconds(30);
 
 
 
@@ -54,7 +62,7 @@ public sealed class PeriodicalTaskRunner {
                             return;
                         }
 
-                        await Task.Delay(this.interval, linkedCancellation.Token);
+                        await Task.Delay(continuationInstruction == Continuation.RetryFast ? FastRetryInterval : this.interval, linkedCancellation.Token);
                     }
                     catch (OperationCanceledException) { /* interrupted */ }
 

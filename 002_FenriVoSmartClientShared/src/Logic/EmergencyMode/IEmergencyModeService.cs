@@ -10,7 +10,7 @@ public interface IEmergencyModeService
     /// <summary>
     /// Raised when IsEmergencyMode or the end date changes.
     /// </summary>
-    event EventHandler<IEmergencyModeService, EventArgs> EmergencyModeChanged;
+    event Events.EventHandler<IEmergencyModeService, EventArgs> EmergencyModeChanged;
 
     bool IsEmergencyMode { get; }
 

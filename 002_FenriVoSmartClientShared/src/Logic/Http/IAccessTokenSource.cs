@@ -10,7 +10,7 @@ public interface IAccessTokenSource
     /// <summary>
     ///     Event that notifies users that the value of <see cref="HasAccessToken"/> changes.
     /// </summary>
-    event EventHandler<IAccessTokenSource, EventArgs> HasAccessTokenChanged;
+    event Events.EventHandler<IAccessTokenSource, EventArgs> HasAccessTokenChanged;
     
     /// <summary>
     ///     Returns true if an access token is available and the client is considered authorized.

@@ -12,7 +12,7 @@ public static class UnityContainerExtensions
     /// </summary>
     public static IUnityContainer RegisterRemoteData(this IUnityContainer container, RunMode runMode)
     {
-        if (runMode is RunMode.SmartClient or RunMode.SmartClientWithIppForUniflowOnline)
+        if (runMode is RunMode.SmartClientForUniflowOnline or RunMode.SmartClientWithIppForUniflowOnline)
         {
             container.RegisterType<IEmergencyModeStatusServer, EmergencyModeStatusServer>(TypeLifetime.PerContainer);
             container.RegisterType<IDeviceServer, DeviceServer>(TypeLifetime.PerContainer);

@@ -10,6 +10,6 @@ public interface ILocalIPAddressesMonitor
     /// <summary>
     /// Raised when the address set changes; read Addresses again afterwards.
     /// </summary>
-    event EventHandler<ILocalIPAddressesMonitor, EventArgs> AddressesChanged;
+    event Events.EventHandler<ILocalIPAddressesMonitor, EventArgs> AddressesChanged;
     IReadOnlyCollection<IPAddress> Addresses { get; }
 }

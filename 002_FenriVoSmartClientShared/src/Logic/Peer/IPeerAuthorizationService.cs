@@ -37,12 +37,13 @@ public enum RegistrationStatus
     Registering = 1,
     Registered = 2,
     Reregistering = 3,
+    RegistrationFailed = 4,
 }
 public interface IPeerRegistrationService
 {
-    event EventHandler<IPeerRegistrationService, EventArgs> RegistrationStarted;
-    event EventHandler<IPeerRegistrationService, EventArgs> RegistrationCompleted;
-    event EventHandler<IPeerRegistrationService, EventArgs> RegistrationFailed;
+    event Events.EventHandler<IPeerRegistrationService, EventArgs> RegistrationStarted;
+    event Events.EventHandler<IPeerRegistrationService, EventArgs> RegistrationCompleted;
+    event Events.EventHandler<IPeerRegistrationService, EventArgs> RegistrationFailed;
     
     RegistrationStatus RegistrationStatus { get; }
     

@@ -12,5 +12,5 @@ public static class RegistrationStatusExtensions
     /// Complete means a final outcome, either success or failure.
     /// </summary>
     public static bool IsComplete(this RegistrationStatus registrationStatus) =>
-        registrationStatus is RegistrationStatus.RegistrationSucceeded or RegistrationStatus.RegistrationFailed;
+        registrationStatus is RegistrationStatus.Registered or RegistrationStatus.RegistrationFailed;
 }

@@ -1,8 +1,4 @@
-using FenriVo.Ipp.Client;
-using FenriVo.SmartClient.AsyncDialog;
-using FenriVo.SmartClient.Exception;
 using FenriVo.Utility;
-using FenriVo.Utility.Exception;
 using System;
 using System.Diagnostics.CodeAnalysis;
 

@@ -14,7 +14,7 @@ public interface IPrinterMonitoringManager
     /// <summary>
     /// Occurs after the value of <see cref="PrinterMonitoringKind"/> has changed.
     /// </summary>
-    event EventHandler<IPrinterMonitoringManager, PrinterMonitoringChangeEventArgs> MonitoringChanged;
+    event Events.EventHandler<IPrinterMonitoringManager, PrinterMonitoringChangeEventArgs> MonitoringChanged;
 
     /// <summary>
     /// Synchronizes monitoring kind with server configuration.

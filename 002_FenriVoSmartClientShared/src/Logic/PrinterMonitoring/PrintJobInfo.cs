@@ -4,6 +4,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using Newtonsoft.Json;
+using FenriVo.SmartClient.Shared.Logic.PrinterMonitoring.Internal;
 
 /// <summary>
 /// Print job record sent as JSON; the JsonIgnore members are local working state only.

@@ -13,11 +13,11 @@ public static class UnityContainerExtensions
     public static IUnityContainer RegisterCommonConfigurationData(this IUnityContainer container,
         RunMode runMode)
     {
-        var pullPrintEnabled = runMode == RunMode.SmartClient || runMode == RunMode.SmartClientWithIppForUniflowOnline;
-        FlagProvider flagProvider = new(pullPrintEnabled: pullPrintEnabled,
-            secureForwardingEnabled: runMode == RunMode.IppServerForUniflowServer,
-            unauthenticateEpaSubmissionEnabled: pullPrintEnabled,
-            guestAccessEnabled: runMode is RunMode.IppServerForUniflowServer or RunMode.SmartClientWithIppForUniflowOnline,
+        var pullPrintEnabled = runMode == RunMode.SmartClientForUniflowOnline || runMode == RunMode.SmartClientWithIppForUniflowOnline;
+        FlagProvider flagProvider = new(pullPrintEnabled,
+            runMode == RunMode.IppServerForUniflowServer,
+            pullPrintEnabled,
+            runMode is RunMode.IppServerForUniflowServer or RunMode.SmartClientWithIppForUniflowOnline,
             // UNI:OnlineのオプションではログインIDを履歴へ表示する
             runMode == RunMode.SmartClientWithIppForUniflowOnline,
             runMode == RunMode.SmartClientForUniflowOnline

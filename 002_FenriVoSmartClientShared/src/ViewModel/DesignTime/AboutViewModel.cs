@@ -1,3 +1,4 @@
+using FenriVo.ViewModel;
 using FenriVo.SmartClient.Shared.Logic.EmergencyMode;
 using FenriVo.SmartClient.Shared.Logic.Peer;
 using FenriVo.ViewModel.ComponentModel;
@@ -29,7 +30,7 @@ public sealed class AboutViewModel : ViewModelBase, IAboutViewModel
     /// These expression-bodied members build a new value object on every read, so a binding never
     /// sees changes to an earlier instance.
     /// </summary>
-    public IValue<EmergencyModeEndDate?> EmergencyModeEndDate => new Value<EmergencyModeEndDate?>(null);
+    public IValue<EmergencyModeEndDate?> EmergencyModeEndDate => new Value<EmergencyModeEndDate?>();
 
     public IValue<bool> IsDiagnosticsUploadEnabled => new Value<bool>(false);
     public IValue<bool> IsUpdateAvailable => new Value<bool>(false);

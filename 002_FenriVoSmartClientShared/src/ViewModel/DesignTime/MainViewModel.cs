@@ -1,3 +1,4 @@
+using FenriVo.ViewModel;
 using FenriVo.SmartClient.Shared.Logic.Peer;
 using FenriVo.ViewModel.ComponentModel;
 using FenriVo.ViewModel.Input;

@@ -1,3 +1,4 @@
+using FenriVo.ViewModel;
 using FenriVo.ViewModel.ComponentModel;
 using FenriVo.ViewModel.Input;
 

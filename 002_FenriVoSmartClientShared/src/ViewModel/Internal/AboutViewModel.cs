@@ -1,3 +1,4 @@
+using FenriVo.ViewModel;
 using FenriVo.SmartClient.Shared.Infrastructure.Logging;
 using FenriVo.SmartClient.Shared.Logic.AutoUpdate;
 using FenriVo.SmartClient.Shared.Logic.Configuration;
@@ -66,7 +67,7 @@ internal sealed class AboutViewModel : ViewModelBase, IAboutViewModel {
     #endregion Constructors
     #region Properties
     public IValue<RegistrationStatus> RegistrationStatus { get; } = new Value<RegistrationStatus>();
-    public IValue<EmergencyModeEndDate> EmergencyModeEndDate { get; } = new Value<EmergencyModeEndDate>(null);
+    public IValue<EmergencyModeEndDate> EmergencyModeEndDate { get; } = new Value<EmergencyModeEndDate>();
     public IValue<bool> IsDiagnosticsUploadEnabled { get; } = new Value<bool>(false);
     public IValue<bool> IsUpdateAvailable { get; } = new Value<bool>(false);
     public IValue<string> ServerName { get; } = new Value<string>();

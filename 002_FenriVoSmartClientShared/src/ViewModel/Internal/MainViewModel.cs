@@ -1,3 +1,4 @@
+using FenriVo.ViewModel;
 using System;
 using FenriVo.SmartClient.Shared.Logic.AutoUpdate;
 using FenriVo.SmartClient.Shared.Logic.Configuration;

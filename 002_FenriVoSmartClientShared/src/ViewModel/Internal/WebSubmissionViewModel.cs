@@ -1,3 +1,4 @@
+using FenriVo.ViewModel;
 using System;
 using NLog;
 using FenriVo.SmartClient.Shared.Logic.Configuration;

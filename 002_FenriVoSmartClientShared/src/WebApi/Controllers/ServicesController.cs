@@ -13,6 +13,7 @@ using FenriVo.Utility.System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using PrintJobInfo = FenriVo.SmartClient.Shared.Logic.Http.ApiModel.PrintJobInfo;
 
 namespace FenriVo.SmartClient.Shared.WebApi.Controllers;
 

@@ -39,7 +39,7 @@ namespace FenriVo.SmartClient.Shared.WebApi.Internal
 			using (var scope = services.BuildServiceProvider().CreateScope())
 			{
 				// Configure NLog
-				scope.ServiceProvider.GetService<ILoggerFactory>().AddNLog();
+				scope.ServiceProvider.GetService<ILoggerFactory>().AddProvider(new NLog.Extensions.Logging.NLogLoggerProvider());
 			}
 
 			if (this.flagProvider.EnableSmartClientServices && !this.flagProvider.EnableIppServices)

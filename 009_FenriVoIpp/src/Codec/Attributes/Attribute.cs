@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace FenriVo.Ipp.Codec.Attributes
 {
-    public sealed class Attribute : IReadOnlyAttribute
+    public sealed class Attribute : IReadOnlyAttribute, IEnumerable
     {
         /// <summary>
         /// Backing store in insertion order. Its last entry may be an open collection that still
@@ -264,7 +264,7 @@ namespace FenriVo.Ipp.Codec.Attributes
         //#endregion
 
         //#region media-source-default
-        public static Attribute MediaSourceDefault(MediaSource defaultMediaSource) => new Attribute(AttributeName.MediaSourceSupported, new KeywordValue(defaultMediaSource.Value));
+        public static Attribute MediaSourceDefault(MediaSource defaultMediaSource) => new Attribute(AttributeName.MediaSourceDefault, new KeywordValue(defaultMediaSource.Value));
         //#endregion
 
         //#region media-source-supported

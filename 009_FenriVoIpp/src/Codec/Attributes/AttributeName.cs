@@ -135,6 +135,7 @@ namespace FenriVo.Ipp.Codec.Attributes
         public static readonly AttributeName MediaSource = new AttributeName("media-source");
         public static readonly AttributeName MediaSourceProperties = new AttributeName("media-source-properties");
         public static readonly AttributeName MediaSourceSupported = new AttributeName("media-source-supported");
+        public static readonly AttributeName MediaSourceDefault = new AttributeName("media-source-default");
         public static readonly AttributeName MopriaCertified = new AttributeName("mopria-certified");
         public static readonly AttributeName CopiesDefault = new AttributeName("copies-default");
         public static readonly AttributeName IppFeaturesSupported = new AttributeName("ipp-features-supported");

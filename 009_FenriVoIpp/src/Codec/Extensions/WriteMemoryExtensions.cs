@@ -16,7 +16,7 @@ public static class WriteMemoryExtensions
     public static Task WriteAsync(this Stream stream, ReadOnlyCollection<byte> memory)
     {
         // Resolves to the byte[] overload below, which writes the full array.
-        return stream.WriteAsync(memory.ToArray());
+        return WriteAsync(stream, memory.ToArray());
     }
 
     public static Task WriteAsync(this Stream stream, byte[] arr)

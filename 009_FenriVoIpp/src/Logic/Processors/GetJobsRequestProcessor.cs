@@ -3,7 +3,6 @@ using FenriVo.Ipp.Codec.Attributes;
 using FenriVo.Ipp.Codec.Attributes.Types;
 using FenriVo.Ipp.Logic.Jobs;
 using FenriVo.Ipp.Logic.Printers;
-using FenriVo.Ipp.Logic.Printers.Configuration;
 using System;
 using System.Collections.Generic;
 using System.Linq;

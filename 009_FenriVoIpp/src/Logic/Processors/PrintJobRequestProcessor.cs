@@ -90,7 +90,7 @@ namespace FenriVo.Ipp.Logic.Processors
                 ippRequest.JobAttributes()?.Finishings(),
                 ippRequest.JobAttributes()?.Copies() ?? 1,
                 ippRequest.JobAttributes()?.OrientationRequested(),
-                ippRequest.JobAttributes()?.MediaCollection().Source,
+                ippRequest.JobAttributes()?.MediaCollection()?.Source,
                 ippRequest.JobAttributes()?.Sides(),
                 ippRequest.JobAttributes()?.PrintQuality(),
                 ippRequest.JobAttributes()?.PrintColorMode(),

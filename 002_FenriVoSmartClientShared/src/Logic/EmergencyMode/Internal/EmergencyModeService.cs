@@ -68,7 +68,7 @@ internal sealed class EmergencyModeService : ManagedResource, IEmergencyModeServ
         this.logger = logger;
     }
 
-    public event EventHandler<IEmergencyModeService, EventArgs> EmergencyModeChanged;
+    public event Events.EventHandler<IEmergencyModeService, EventArgs> EmergencyModeChanged;
 
     public bool IsEmergencyMode { get; private set; }
 

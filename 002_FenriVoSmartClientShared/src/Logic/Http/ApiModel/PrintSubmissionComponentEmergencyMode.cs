@@ -13,5 +13,7 @@ public enum PrintSubmissionComponentEmergencyMode
     [EnumMember(Value = "PreferLocal")]
     PreferLocal,
     [EnumMember(Value = "OnlyLocal")]
-    OnlyLocal
+    OnlyLocal,
+    [EnumMember(Value = "Unchanged")]
+    Unchanged
 }

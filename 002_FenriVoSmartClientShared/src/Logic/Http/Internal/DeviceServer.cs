@@ -9,7 +9,6 @@ using NLog;
 using FenriVo.Ipp.Codec;
 using FenriVo.Ipp.Codec.Codec;
 using FenriVo.SmartClient.Shared.Logic.Http.ApiModel;
-using FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal.DirectJobSubmission;
 using FenriVo.Utility.System;
 
 namespace FenriVo.SmartClient.Shared.Logic.Http.Internal;
@@ -65,7 +64,7 @@ internal sealed class DeviceServer : IDeviceServer
         }
 
         await using Stream responseStream = await response.Content.ReadAsStreamAsync(cancellationToken);
-        return await new IppDecoder(responseStream).DecodeResponseAsync();
+        return await new IppDecoder(responseStream, null).DecodeResponseAsync();
     }
 
     /// <summary>

@@ -10,6 +10,7 @@ using FenriVo.Utility.System;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
+using Authorization = FenriVo.Utility.Net.Http.Authorization;
 
 
 namespace FenriVo.SmartClient.Shared.Logic.Http.Internal;

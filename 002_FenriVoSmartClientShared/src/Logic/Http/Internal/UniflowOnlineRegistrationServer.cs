@@ -11,6 +11,7 @@ using FenriVo.SmartClient.Shared.Logic.Http.ApiModel;
 using FenriVo.SmartClient.Shared.Logic.Http.Internal;
 using FenriVo.Utility.Net.Http;
 using static FenriVo.Utility.System.ObjectExtensions;
+using Authorization = FenriVo.Utility.Net.Http.Authorization;
 
 
 namespace FenriVo.SmartClient.Shared.Logic.Http.Internal;

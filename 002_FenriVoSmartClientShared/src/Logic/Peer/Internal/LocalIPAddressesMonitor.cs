@@ -43,7 +43,7 @@ internal sealed class LocalIPAddressesMonitor : ManagedResource, ILocalIPAddress
         Start();
     }
 
-    public event EventHandler<ILocalIPAddressesMonitor, EventArgs>? AddressesChanged;
+    public event Events.EventHandler<ILocalIPAddressesMonitor, EventArgs>? AddressesChanged;
 
     /// <summary>
     /// Returns the stored set itself; a change replaces the whole set rather than editing it.

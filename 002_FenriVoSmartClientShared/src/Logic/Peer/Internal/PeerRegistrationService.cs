@@ -15,6 +15,7 @@ using FenriVo.SmartClient.Shared.Logic.Events;
 using FenriVo.SmartClient.Shared.Logic.Http;
 using FenriVo.SmartClient.Shared.Logic.Http.ApiModel;
 using FenriVo.Utility.System;
+using EndPoint = FenriVo.SmartClient.Shared.Logic.Http.ApiModel.EndPoint;
 
 namespace FenriVo.SmartClient.Shared.Logic.Peer.Internal;
 
@@ -42,11 +43,11 @@ internal sealed class PeerRegistrationService : IPeerRegistrationService
     private IPAddress ipAddress;
     private PeriodicalTaskRunner? registrationRunner;
 
-    public event EventHandler<IPeerRegistrationService, EventArgs>? RegistrationStarted;
+    public event Events.EventHandler<IPeerRegistrationService, EventArgs>? RegistrationStarted;
 
-    public event EventHandler<IPeerRegistrationService, EventArgs>? RegistrationCompleted;
+    public event Events.EventHandler<IPeerRegistrationService, EventArgs>? RegistrationCompleted;
 
-    public event EventHandler<IPeerRegistrationService, EventArgs>? RegistrationFailed;
+    public event Events.EventHandler<IPeerRegistrationService, EventArgs>? RegistrationFailed;
 
     public RegistrationStatus RegistrationStatus { get; private set; } = new();
 
@@ -148,8 +149,6 @@ internal sealed class PeerRegistrationService : IPeerRegistrationService
         {
             TriggerRegistrationStarted();
             await RegisterPeerAsync(cancellationToken);
-            RegistrationStatus.RegisteredPeerId   = registrationConfiguration.PeerId.ToString();
-            RegistrationStatus.RegisteredTenantId = registrationConfiguration.TenantSerial;
             TriggerRegistrationCompleted();
             return PeriodicalTaskRunner.Continuation.Reschedule;
         }
@@ -158,11 +157,8 @@ internal sealed class PeerRegistrationService : IPeerRegistrationService
             logger.Warn(exception, $"Server '{uniflowOnlineServer.BaseUri}' cannot register peer '{nameService.FQDN}': {exception.Message}");
 
             // The error body is parsed only when it is declared as application/problem+json.
-            // Otherwise ServerError is set to null, which clears any error left from an earlier
-            // attempt.
             var error = exception.Response.Content.Headers.ContentType?.MediaType == "application/problem+json" ? exception.RawError.FromJson<Error>() : null;
 
-            RegistrationStatus.ServerError = error;
             TriggerRegistrationFailed();
 
             if (error != null)
@@ -288,16 +284,19 @@ internal sealed class PeerRegistrationService : IPeerRegistrationService
 
     private void TriggerRegistrationStarted()
     {
+        RegistrationStatus = RegistrationStatus is RegistrationStatus.Registered ? RegistrationStatus.Reregistering : RegistrationStatus.Registering;
         RegistrationStarted?.Invoke(this, EventArgs.Empty);
     }
 
     private void TriggerRegistrationCompleted()
     {
+        RegistrationStatus = RegistrationStatus.Registered;
         RegistrationCompleted?.Invoke(this, EventArgs.Empty);
     }
 
     private void TriggerRegistrationFailed()
     {
+        RegistrationStatus = RegistrationStatus.RegistrationFailed;
         RegistrationFailed?.Invoke(this, EventArgs.Empty);
     }
 

@@ -14,7 +14,7 @@ public interface IDeviceSelectionWindowCallbackService
     /// <summary>
     /// Raised when DeviceSelectionInformation is replaced; it is null while no window is shown.
     /// </summary>
-    event EventHandler<IDeviceSelectionWindowService, EventArgs> DeviceSelectionInformationChanged;
+    event Events.EventHandler<IDeviceSelectionWindowService, EventArgs> DeviceSelectionInformationChanged;
     IDeviceSelectionInformation? DeviceSelectionInformation { get; }
 
     /// <summary>

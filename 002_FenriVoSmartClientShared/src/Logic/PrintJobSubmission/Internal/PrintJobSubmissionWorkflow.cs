@@ -19,9 +19,8 @@ using FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal.SecureJobSubm
 using FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal.ZeroTrustJobSubmission;
 using FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.LocationSelection;
 using FenriVo.SmartClient.Shared.ViewModel;
-using FenriVo.SmartClient.Shared.ViewModel.Notifications;
 using FenriVo.Utility.System;
-using Resources;
+using static FenriVo.SmartClient.Shared.Resources;
 
 namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal
 {
@@ -203,7 +202,7 @@ namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal
             MessageWindowAction messageWindowAction = await ShowDelayedMessageWindowAsync();
             switch (messageWindowAction)
             {
-                case MessageWindowAction.ConvertToOfflineMode:
+                case MessageWindowAction.Cancel: // the window's "send to device" button: convert to offline mode
                     emergencyModeService.EnableTemporaryEmergencyMode();
                     // Throwing makes the caller's catch fall back to emergency submission.
                     // Temporary emergency mode is switched on first, so the offline choice is
@@ -237,7 +236,7 @@ namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal
         private async Task SubmitUniversalOutputQueuePrintJobAsync(IJob job, CancellationToken cancellationToken)
         {
             cancellationToken.ThrowIfCancellationRequested();
-            ImmutableList<ISelectablePrinter> availableDevices = universalOutputQueueIppConfiguration.Printers.ToImmutableList();
+            ImmutableList<ISelectablePrinter> availableDevices = universalOutputQueueIppConfiguration.Printers.ToImmutableList<ISelectablePrinter>();
             // With no direct printers and no secure print option there is nothing to pick. The job
             // is offered as a secure print job instead.
             if (availableDevices.Count + (universalOutputQueueIppConfiguration.IsSecurePrintOptionEnabled ? 1 : 0) == 0)
@@ -356,7 +355,7 @@ namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal
                 {
                     throw new ZeroTrustSubmissionException("Unexpected error submitting print job: " + ex6.Message + ".", ex6);
                 }
-                if (await deviceSelectionWindowService.ShowMessageWindowAsync(job, MessageWindowState.ZeroTrustServerNotReachable, cancellationToken) == MessageWindowAction.ConvertToOfflineMode)
+                if (await deviceSelectionWindowService.ShowMessageWindowAsync(job, MessageWindowState.ZeroTrustServerNotReachable, cancellationToken) == MessageWindowAction.Cancel)
                 {
                     // Choosing offline mode aborts the whole workflow as a cancellation.
                     throw new OperationCanceledException();
@@ -389,7 +388,7 @@ namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal
                 }
                 // The window is always shown here, with no secure print option, because the secure
                 // print server has already failed.
-                ISelectedAction deviceSelectionAction = await deviceSelectionWindowService.ShowSelectionWindowAsync(job, emergencyModeConfiguration.Printers.ToImmutableList(), printer?.Id, alwaysShowWindow: true, showSecurePrintOption: false, isSecurePrintSelected: false, state, cancellationToken);
+                ISelectedAction deviceSelectionAction = await deviceSelectionWindowService.ShowSelectionWindowAsync(job, emergencyModeConfiguration.Printers.ToImmutableList<ISelectablePrinter>(), printer?.Id, true, false, false, state, cancellationToken);
                 if (deviceSelectionAction.Action == DeviceSelectionAction.Cancel)
                 {
                     throw new OperationCanceledException();

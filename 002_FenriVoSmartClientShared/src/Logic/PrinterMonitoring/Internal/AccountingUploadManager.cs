@@ -200,7 +200,7 @@ namespace FenriVo.SmartClient.Shared.Logic.PrinterMonitoring.Internal
                                 {
                                     if (requestReader != null)
                                     {
-                                        await requestReader.DisposeAsync();
+                                        ((IDisposable)requestReader).Dispose();
                                     }
                                 }
 

@@ -11,7 +11,7 @@ internal static class CpcaByteHelper
     /// </summary>
     /// <param name="value">The byte value to convert.</param>
     /// <returns>A byte array representing the input byte value.</returns>
-    internal static byte[] ConvertToOneByte(byte value)
+    internal static byte[] ConvertToOneByte(this byte value)
     {
         // Wraps the byte so it can be joined with the other parts through ToFlatArray.
         return new[] { value };
@@ -22,7 +22,7 @@ internal static class CpcaByteHelper
     /// </summary>
     /// <param name="value">The 16-bit unsigned integer to convert.</param>
     /// <returns>A byte array representing the input value in big-endian format.</returns>
-    internal static byte[] ConvertToTwoBytes(ushort value)
+    internal static byte[] ConvertToTwoBytes(this ushort value)
     {
         // The most significant byte comes first. For example, 1010 (0x03F2) becomes 03 F2.
         return new[] {
@@ -36,7 +36,7 @@ internal static class CpcaByteHelper
     /// </summary>
     /// <param name="value">The 32-bit unsigned integer to convert.</param>
     /// <returns>A byte array representing the input value in big-endian format.</returns>
-    internal static byte[] ConvertToFourBytes(uint value)
+    internal static byte[] ConvertToFourBytes(this uint value)
     {
         // The most significant byte comes first. For example, 0x01020304 becomes 01 02 03 04.
         return new[] {

@@ -75,7 +75,7 @@ public class CpcaService : ICpcaService
         list.Add(SetDocument.MediumDefault());
 
         // Duplex and binding edge are sent only for two-sided modes; simplex sends neither.
-        if (jobInfo.DuplexMode != DuplexMode.Simplex)
+        if (jobInfo.DuplexMode != DuplexMode.None)
         {
             list.Add(SetDocument.Duplex());
             list.Add(SetDocument.BindingEdge(jobInfo.DuplexMode));

@@ -9,7 +9,7 @@ internal static class IppJobExtensions
     /// Builds the job description sent to the device. A non-null userId replaces the requesting
     /// user as owner, and a non-null boxNumber sends the job to mailbox storage.
     /// </summary>
-    internal static ICpcaJobInformation CreateCpcaJobInformation(this IJob ippJob, Guid? userId, ushort? boxNumber)
+    internal static ICpcaJobInformation CreateCpcaJobInformation(this IJob ippJob, Guid? userId = null, ushort? boxNumber = null)
     {
         DuplexMode MapDuplex(Ipp.Codec.Attributes.Types.DuplexMode mode)
         {

@@ -81,10 +81,10 @@ internal sealed class JobStart2 : Packet
     /// name without that limit.
     /// </summary>
     private AttributeWithSize GetJobOwnerAttribute() =>
-        new(new AttributeId(6), AttributeData.CreateString8CodeSet(jobOwner, maxLength: 32));
+        new(new AttributeId(6), AttributeData.CreateString8CodeSet(jobOwner, truncation: 32));
 
     private AttributeWithSize GetJobNameAttribute() =>
-        new(new AttributeId(4), AttributeData.CreateString8CodeSet(jobName, maxLength: 32));
+        new(new AttributeId(4), AttributeData.CreateString8CodeSet(jobName, truncation: 32));
 
     private AttributeWithSize GetJobNameDetailAttribute() =>
         new(new AttributeId(279), AttributeData.CreateString8CodeSet(jobName));

@@ -8,9 +8,8 @@ using FenriVo.SmartClient.Shared.ViewModel;
 using FenriVo.SmartClient.Shared.Logic.Configuration;
 using System.Collections.Immutable;
 using System.ComponentModel;
-using FenriVo.SmartClient.Shared.Resources;
+using static FenriVo.SmartClient.Shared.Resources;
 using FenriVo.Utility.System;
-using FenriVo.Utility.Threading.Tasks;
 using FenriVo.Ipp.Codec;
 
 namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.DeviceSelection.Internal;
@@ -40,7 +39,7 @@ internal sealed class DeviceSelectionWindowService : IDeviceSelectionWindowServi
 
     #region IDeviceSelectionWindowService
 
-    public event EventHandler<IDeviceSelectionWindowService, EventArgs>? DeviceSelectionInformationChanged;
+    public event Events.EventHandler<IDeviceSelectionWindowService, EventArgs>? DeviceSelectionInformationChanged;
 
     public IDeviceSelectionInformation? DeviceSelectionInformation { get; private set; }
 

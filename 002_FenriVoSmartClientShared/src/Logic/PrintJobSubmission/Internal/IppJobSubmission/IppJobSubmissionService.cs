@@ -3,7 +3,6 @@ using FenriVo.Ipp.Codec;
 using FenriVo.Ipp.Codec.Attributes;
 using FenriVo.Ipp.Codec.Attributes.Types;
 using FenriVo.Ipp.Codec.Attributes.Values;
-using FenriVo.Ipp.Codec.EncodingValues;
 using FenriVo.Ipp.Logic.Jobs;
 using FenriVo.SmartClient.Shared.Logic.Devices;
 using FenriVo.SmartClient.Shared.Logic.Http;
@@ -112,7 +111,7 @@ internal sealed class IppJobSubmissionService : IIppJobSubmissionService
 
     private IppRequest ConstructDirectPrintJobRequest(IJob job, IIppPrinter printer, bool jobFinishingsEqualDefault)
     {
-        const OperationId operationId = OperationId.PrintJob;
+        var operationId = OperationId.PrintJob;
         // The request ID is taken from the job ID, so responses can be matched to jobs in logs.
         var requestId = new RequestId(job.Id.Value);
         var attributeGroups = new List<IReadOnlyAttributeGroup>();
@@ -143,7 +142,7 @@ internal sealed class IppJobSubmissionService : IIppJobSubmissionService
 
     private async Task<Finishing[]> GetFinishingDefaultsAsync(IIppPrinter printer, CancellationToken cancellationToken)
     {
-        const OperationId operationId = OperationId.GetPrinterAttributes;
+        var operationId = OperationId.GetPrinterAttributes;
         // A fixed request ID is enough because this query is sent alone and its response is
         // awaited before the job is sent.
         var requestId = new RequestId(1);

@@ -2,7 +2,7 @@ using NLog;
 using FenriVo.SmartClient.Shared.Logic.Configuration;
 using FenriVo.SmartClient.Shared.Logic.Events;
 using FenriVo.SmartClient.Shared.Logic.Peer;
-using FenriVo.SmartClient.Shared.Resources;
+using static FenriVo.SmartClient.Shared.Resources;
 using FenriVo.SmartClient.Shared.ViewModel;
 using FenriVo.Utility.System;
 using System;
