@@ -1,5 +1,5 @@
 using FenriVo.SmartClient.InterProcessCommunication.Logging;
-using FenriVo.SmartClient.InterProcessCommunication.UpdaterDaemon;
+using Constants = FenriVo.SmartClient.InterProcessCommunication.UpdaterDaemon.Constants;
 // ReSharper disable AccessToDisposedClosure
 
 namespace FenriVo.SmartClient.UpdaterDaemon;

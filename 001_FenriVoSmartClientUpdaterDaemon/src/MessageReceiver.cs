@@ -6,7 +6,7 @@ using FenriVo.SmartClient.InterProcessCommunication.PostUpdateLaunchAgent.Models
 using FenriVo.SmartClient.InterProcessCommunication.Shared.Models;
 using FenriVo.SmartClient.InterProcessCommunication.Shared.Serialization;
 using FenriVo.SmartClient.InterProcessCommunication.Shared.Sockets;
-using FenriVo.SmartClient.InterProcessCommunication.UpdaterDaemon;
+using Constants = FenriVo.SmartClient.InterProcessCommunication.UpdaterDaemon.Constants;
 using FenriVo.SmartClient.InterProcessCommunication.UpdaterDaemon.Models;
 
 namespace FenriVo.SmartClient.UpdaterDaemon;
@@ -96,7 +96,7 @@ internal sealed class MessageReceiver(Logger logger, CancellationToken cancellat
         if (request is null)
         {
             await logger.ErrorAsync("Unable to deserialize request.");
-            return new(Status.Error, "Unable to deserialize request.");
+            return new(Status.Failure, "Unable to deserialize request.");
         }
 
         if (request is Request<UnattendedUpdateParameters, Response>
@@ -106,7 +106,7 @@ internal sealed class MessageReceiver(Logger logger, CancellationToken cancellat
         }
         
         await logger.ErrorAsync($"Cannot process action of type {request.Action:G} or parameters were invalid.");
-        return new(Status.Error, $"Cannot process action of type {request.Action:G} or parameters were invalid.");
+        return new(Status.Failure, $"Cannot process action of type {request.Action:G} or parameters were invalid.");
     }
         
     private async Task<Response> StartUnattendedUpdateAsync(UnattendedUpdateParameters requestParameters)
@@ -118,7 +118,7 @@ internal sealed class MessageReceiver(Logger logger, CancellationToken cancellat
         if (requestParameters.Sha256 != fileHash)
         {
             await logger.ErrorAsync($"File hash does not match: {fileHash} vs. {requestParameters.Sha256}.");
-            return new(Status.Error, "File hash does not match.");
+            return new(Status.Failure, "File hash does not match.");
         }
 
         // Start a new task that deliberately isn't awaited since we want the update process to take place
@@ -126,7 +126,7 @@ internal sealed class MessageReceiver(Logger logger, CancellationToken cancellat
         Task.Run(() => StartUnattendedUpdateInternalAsync(requestParameters.RelaunchAfterUpdate), cancellationToken);
 
         await logger.InfoAsync("Accepted unattended update request.");
-        return new(Status.Ok, null);
+        return new(Status.Success, null);
     }
 
     private async Task StartUnattendedUpdateInternalAsync(bool relaunchAfterUpdate)

@@ -4,7 +4,7 @@ using System.Runtime.Versioning;
 using System.Threading;
 using System.Threading.Tasks;
 using FenriVo.SmartClient.InterProcessCommunication.Logging;
-using FenriVo.SmartClient.InterProcessCommunication.PostUpdateLaunchAgent;
+using Constants = FenriVo.SmartClient.InterProcessCommunication.PostUpdateLaunchAgent.Constants;
 using FenriVo.SmartClient.InterProcessCommunication.PostUpdateLaunchAgent.Models;
 using FenriVo.SmartClient.InterProcessCommunication.Shared.Models;
 using FenriVo.SmartClient.InterProcessCommunication.Shared.Serialization;
@@ -79,7 +79,7 @@ internal sealed class MessageReceiver(Logger logger, CancellationToken cancellat
         if (request is null)
         {
             await this.logger.ErrorAsync("Unable to deserialize request.");
-            return new Response(Status.Invalid, "Unable to deserialize request.");
+            return new Response(Status.Declined, "Unable to deserialize request.");
         }
 
         // Requires non-null parameters, so a relaunch request with missing parameters is answered
@@ -90,7 +90,7 @@ internal sealed class MessageReceiver(Logger logger, CancellationToken cancellat
         }
 
         await this.logger.ErrorAsync($"Cannot process action of type {request.Action:G} or parameters were invalid.");
-        return new Response(Status.Invalid, $"Cannot process action of type {request.Action:G} or parameters were invalid.");
+        return new Response(Status.Declined, $"Cannot process action of type {request.Action:G} or parameters were invalid.");
     }
 
     private async Task<Response> RelaunchAfterUpdateAsync(RelaunchAfterUpdateParameters parameters)

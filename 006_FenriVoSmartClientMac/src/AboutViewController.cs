@@ -210,9 +210,9 @@ public class AboutViewController : NSViewController, View.IUnityContainerAccepto
             ? Reconnecting
             : this.viewModel.RegistrationStatus.Value switch
             {
-              RegistrationStatus.NotConnected => NotConnected,
-              RegistrationStatus.Connecting => Connecting,
-              RegistrationStatus.Connected => Connected,
+              RegistrationStatus.NotRegistered or RegistrationStatus.RegistrationFailed => NotConnected,
+              RegistrationStatus.Registering => Connecting,
+              RegistrationStatus.Reregistering => Connected,
               RegistrationStatus.Registered => Connected,
               _ => throw new ArgumentOutOfRangeException(),
             }

@@ -114,7 +114,7 @@ namespace FenriVo.SmartClientMac {
         /// here.
         /// </summary>
         private bool HandleShouldClose() {
-            if (viewModel.AuthorizeCommandStatus.Value != AuthorizeCommandStatus.Successful) {
+            if (viewModel.AuthorizeCommandStatus.Value != AuthorizeCommandStatus.Success) {
                 var alert = new NSAlert() {
                     AlertStyle = NSAlertStyle.Warning,
                     MessageText = ConnectUfoDialog.CloseDialog.Title,
@@ -156,7 +156,7 @@ namespace FenriVo.SmartClientMac {
         /// </summary>
         private void AuthorizeCommandStatus_ValueChanged(object sender, ValueChangedEventArgs<AuthorizeCommandStatus> e) {
             switch (e.NewValue) {
-                case AuthorizeCommandStatus.Successful:
+                case AuthorizeCommandStatus.Success:
                     BringWindowToFront();
                     webKitWebView.EvaluateJavaScript(new NSString(JsCallSmartClientOnRegistrationSuccess), (result, error) => {
                         if (error != null) {
@@ -164,7 +164,7 @@ namespace FenriVo.SmartClientMac {
                         }
                     });
                     break;
-                case AuthorizeCommandStatus.Failed:
+                case AuthorizeCommandStatus.Failure:
                     BringWindowToFront();
                     webKitWebView.EvaluateJavaScript(new NSString(JsCallSmartClientOnRegistrationError), (result, error) => {
                         if (error != null) {

@@ -221,7 +221,7 @@ namespace FenriVo.SmartClientMac
 		{
 			viewModel.Result = new DeviceSelectionResult
 			{
-				Action = DeviceSelectionAction.HoldForSecurePrint,
+				Action = DeviceSelectionAction.SecurePrint,
 				SelectedDeviceId = null,
 				TimeToRememberChoice = timeToRememberChoice
 			};

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using AppKit;
 using Foundation;
 using FenriVo.SmartClient.Shared.Infrastructure.Logging;
-using FenriVo.SmartClient.Shared.Resources;
+using static FenriVo.SmartClient.Shared.Resources;
 
 namespace FenriVo.SmartClientMac;
 

@@ -6,7 +6,7 @@ using Foundation;
 using NLog;
 using ObjCRuntime;
 using FenriVo.SmartClient.Shared.Infrastructure.Logging;
-using FenriVo.SmartClient.Shared.Resources.StatusView;
+using static FenriVo.SmartClient.Shared.Resources.StatusView;
 
 namespace FenriVo.SmartClientMac
 {

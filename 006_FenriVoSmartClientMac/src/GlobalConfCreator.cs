@@ -29,6 +29,7 @@ namespace FenriVo.SmartClientMac
     {
         private readonly IGlobalConfigurationUpdater globalConfiguration;
         private readonly INameService nameService;
+        private readonly RunMode runMode;
         /// <summary>
         /// Private container, used only to build this configuration and disposed with this object.
         /// </summary>
@@ -36,11 +37,12 @@ namespace FenriVo.SmartClientMac
 
         internal GlobalConfCreator(RunMode runMode)
         {
+            this.runMode = runMode;
             container.RegisterLogicForSmartClientInstallation();
 			
 			// The run mode chooses whether Smart Client or web submission configuration data is
 			// registered.
-			if (runMode == RunMode.InstallSmartClient || runMode == RunMode.GenerateMacConfiguration)
+			if (runMode != RunMode.IppServerForUniflowServer)
 				container.RegisterConfigurationDataForSmartClientInstallation();
 			else
 				container.RegisterConfigurationDataForWebSubmissionClientInstallation();
@@ -90,7 +92,7 @@ namespace FenriVo.SmartClientMac
 			// Initial generation of GlobalConfiguration, the important bit is the runMode which decides
 			// whether the correct channels are automatically switched on or not.
 			globalConfiguration.Update(
-				runMode: RunMode.GenerateMacConfiguration,
+				runMode: this.runMode,
 				startOption: MapStartOptionConfiguration(startOption),
 				installerId: StrongGuid<SmartClientInstallerId>.Parse(installerId.Value()), // must match with InstallerController, can't be generated because it must match with the configuration's installer.json in the package
 				installerName: new SmartClientInstallerName(installerName.Value()), // must match with InstallerController, can't be generated because it must match with the configuration's installer.json in the package
@@ -99,11 +101,11 @@ namespace FenriVo.SmartClientMac
 				fqdn: newFqdn,
 				restApiPort: restApiPort.HasValue() ? ushort.Parse(restApiPort.Value()) : (ushort) 8443,
 				ippPort: ippPort.HasValue() ? ushort.Parse(ippPort.Value()) : (ushort) 8631,
-				useMacSecretStore: false,
-				clientIdIsObalConfigurationName: false,
-				px4LegacyPeerDiscovery: true,
+				enableTls10: false,
+				enableTls11: false,
+				enableTls12: true,
 				certificate: GenerateCertificate(newFqdn), // We build with a new certificate because on Mac we always build a new package.
-				loggingConfiguration: null, // Stays the same
+				logging: null, // Stays the same
 				silentUserRegistrationCode: silentUserRegistrationCode.HasValue() ? silentUserRegistrationCode.Value() : null,
 				ignoreSystemLoginInformation: bool.TryParse(ignoreSystemLoginInformation.Value(), out var parsedIgnoreSystemLoginInformation)
 					? parsedIgnoreSystemLoginInformation
@@ -116,9 +118,9 @@ namespace FenriVo.SmartClientMac
 			// The renewal period is in minutes and defaults to 28 * 24 * 60 = 40320 minutes.
 			// uint.Parse throws on a non-number or a value out of range.
 			container.Resolve<IPeerConfigurationUpdater>().Update(
-				peerJsonLoopbackPort: default,
-				urlMapperWorkaround: default,
-				urlMapperCredentialsRenewalPeriodInMinutes: (uint)(credentialsRenewalPeriod.HasValue() ? uint.Parse(credentialsRenewalPeriod.Value()) : 28 * 24 * 60), // 28 days is the value we use at UniFlow Online,
+				authorizationKeyLength: default,
+				manualAuthorization: default,
+				credentialsRenewalPeriod: (uint)(credentialsRenewalPeriod.HasValue() ? uint.Parse(credentialsRenewalPeriod.Value()) : 28 * 24 * 60), // 28 days is the value we use at UniFlow Online,
 				uniFlowOnlineDomainName: uniFlowOnlineDomainName.Value()
 			);
 
@@ -143,7 +145,7 @@ namespace FenriVo.SmartClientMac
 	        switch (startOptionCommandOption.Value())
 	        {
 		        case "direct":
-			        return StartOption.Auto;
+			        return StartOption.Direct;
 		        case "reboot":
 		        	return StartOption.Reboot;
 		        case "registration":

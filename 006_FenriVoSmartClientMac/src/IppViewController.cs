@@ -3,7 +3,7 @@ using AppKit;
 using Foundation;
 using NLog;
 using FenriVo.SmartClient.Shared.Infrastructure.Logging;
-using FenriVo.SmartClient.Shared.Resources;
+using static FenriVo.SmartClient.Shared.Resources;
 using FenriVo.SmartClient.Shared.ViewModel;
 using FenriVo.SmartClientMac.View;
 using FenriVo.Utility.System;

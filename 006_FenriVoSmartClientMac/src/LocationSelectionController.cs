@@ -6,7 +6,7 @@ using NLog;
 using FenriVo.SmartClient.Shared.Logic.Configuration;
 using FenriVo.SmartClient.Shared.Logic.Peer;
 using FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.LocationSelection;
-using FenriVo.SmartClient.Shared.Resources;
+using static FenriVo.SmartClient.Shared.Resources;
 using FenriVo.SmartClientMac.View;
 using FenriVo.SmartClientMac.WebView;
 using FenriVo.Utility.System;

@@ -107,12 +107,12 @@ public static class MainClass
         {
             switch (globalConfiguration.RunMode)
             {
-                case RunMode.Normal:
-                case RunMode.Kiosk:
+                case RunMode.SmartClientForUniflowOnline:
+                case RunMode.SmartClientWithIppForUniflowOnline:
 
                     switch (globalConfiguration.StartOption)
                     {
-                        case StartOption.Autologon:
+                        case StartOption.Registration:
 
                             unityContainer.RegisterConfigurationDataForStartOptionDetermination();
                             var registrationConfiguration =
@@ -122,7 +122,7 @@ public static class MainClass
                             startBehaviorNotOfferLogon = !registrationConfiguration.PeerId.Equals(Guid.Empty);
                             break;
 
-                        case StartOption.AutologonNotOfferLogon:
+                        case StartOption.Manual:
 
                             startBehaviorNotOfferLogon = false;
                             break;

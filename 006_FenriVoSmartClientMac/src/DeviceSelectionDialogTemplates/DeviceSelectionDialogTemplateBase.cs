@@ -11,7 +11,7 @@ using Newtonsoft.Json.Converters;
 using FenriVo.SmartClient.Shared.Infrastructure.Json.Converters;
 using FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.DeviceSelection;
 using FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.IppJob;
-using FenriVo.SmartClient.Shared.Resources;
+using static FenriVo.SmartClient.Shared.Resources;
 using FenriVo.Utility.System;
 
 /// <summary>

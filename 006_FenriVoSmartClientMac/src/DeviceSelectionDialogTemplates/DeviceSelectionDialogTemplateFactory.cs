@@ -19,11 +19,11 @@ public static class DeviceSelectionDialogTemplateFactory
         // default.
         return parameters.State switch
         {
-            DeviceSelectionState.SelectDevice => new SelectPrinterDialogTemplate(),
-            DeviceSelectionState.SecurePrintServerNotReached => new SecurePrintServerNotReachableTemplate(),
-            DeviceSelectionState.SelectedDevicePrintServerNotReached => new SelectedPrinterNotReachableTemplate(),
-            DeviceSelectionState.SelectedDeviceDoesNotSupportFinishingOption => new SelectedPrinterDoesNotSupportFinishingOptionsTemplate(),
-            DeviceSelectionState.SelectedDeviceIsLocked => new SelectedPrinterIsLockedTemplate(),
+            DeviceSelectionState.SelectPrinter => new SelectPrinterDialogTemplate(),
+            DeviceSelectionState.SecurePrintServerNotReachable => new SecurePrintServerNotReachableTemplate(),
+            DeviceSelectionState.SelectedPrinterNotReachable => new SelectedPrinterNotReachableTemplate(),
+            DeviceSelectionState.SelectedPrinterDoesNotSupportFinishingOptions => new SelectedPrinterDoesNotSupportFinishingOptionsTemplate(),
+            DeviceSelectionState.SelectedPrinterIsLocked => new SelectedPrinterIsLockedTemplate(),
             _ => throw new System.ComponentModel.InvalidEnumArgumentException(nameof(parameters.State), (int)parameters.State, typeof(DeviceSelectionState)),
         };
     }
@@ -40,10 +40,10 @@ public static class DeviceSelectionDialogTemplateFactory
             MessageWindowState.ErrorDuringTransfer => new ErrorDuringTransferMessageTemplate(),
             MessageWindowState.UnableToApplyLocation => new UnableToApplyLocationMessageTemplate(),
             MessageWindowState.ConvertToSecurePrintJob => new ConvertToSecurePrintJobMessageTemplate(),
-            MessageWindowState.ZeroTrustPrintServerNotReached => new ZeroTrustServerNotReachableMessageTemplate(),
+            MessageWindowState.ZeroTrustServerNotReachable => new ZeroTrustServerNotReachableMessageTemplate(),
             MessageWindowState.SelectedPrinterCannotHoldDocument => new SelectedPrinterCannotHoldDocumentMessageTemplate(),
-            MessageWindowState.EmergencyPrinterNotReached => new EmergencyPrinterUnreachableMessageTemplate(await catalog),
-            MessageWindowState.UnableToProcess => new UnableToProcessPrintJobMessageTemplate(await catalog),
+            MessageWindowState.EmergencyPrinterUnreachable => new EmergencyPrinterUnreachableMessageTemplate(await catalog),
+            MessageWindowState.UnableToProcessPrintJob => new UnableToProcessPrintJobMessageTemplate(await catalog),
             MessageWindowState.SecurePrintJobDelayed => new SecurePrintJobDelayedMessageTemplate(await catalog),
             MessageWindowState.SubmissionComplete => new SubmissionCompleteMessageTemplate(),
             MessageWindowState.PrintJobTooLarge => new PrintJobTooLargeMessageTemplate(),
@@ -62,8 +62,8 @@ public static class DeviceSelectionDialogTemplateFactory
         // entered.
         return parameters.State switch
         {
-            InputWindowState.Default => new PublicPrintMessageTemplate(isLoginValue: false, await publicSignUpUri, null),
-            InputWindowState.PublicPrintValue => new PublicPrintMessageTemplate(isLoginValue: true, await publicSignUpUri, parameters.InputValue),
+            InputWindowState.EnterPublicPrintUser => new PublicPrintMessageTemplate(isError: false, await publicSignUpUri, null),
+            InputWindowState.FailedToResolvePublicPrintUser => new PublicPrintMessageTemplate(isError: true, await publicSignUpUri, parameters.InputValue),
             _ => throw new System.ComponentModel.InvalidEnumArgumentException(nameof(parameters.State), (int)parameters.State, typeof(MessageWindowState))
         };
     }

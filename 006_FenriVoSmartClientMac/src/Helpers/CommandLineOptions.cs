@@ -138,7 +138,7 @@ public static class CommandLineOptions
                 // A numeric string also parses, even one that names no defined member.
                 if (!runModeOption.HasValue() || !Enum.TryParse(runModeOption.Value(), out RunMode runMode))
                 {
-                    application.Out.WriteLine($"When trying to install, you need to provide a valid install run mode: {RunMode.SmartClientOnly}, {RunMode.WebSubmissionOnly}, {RunMode.Both}");
+                    application.Out.WriteLine($"When trying to install, you need to provide a valid install run mode: {RunMode.SmartClientForUniflowOnline}, {RunMode.IppServerForUniflowServer}, {RunMode.SmartClientWithIppForUniflowOnline}");
                     // The blank line and the flush keep the error message ahead of the help text
                     // that follows.
                     application.Out.WriteLine(string.Empty);

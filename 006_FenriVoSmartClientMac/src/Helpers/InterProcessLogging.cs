@@ -5,6 +5,7 @@ using FenriVo.SmartClient.InterProcessCommunication.Shared.Models;
 using FenriVo.SmartClient.InterProcessCommunication.Shared.Serialization;
 using FenriVo.SmartClient.InterProcessCommunication.Shared.Sockets;
 using FenriVo.Utility.System;
+using LogLevel = NLog.LogLevel;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -75,7 +76,7 @@ public sealed class InterProcessLogging : IAsyncDisposable
     {
         if (request is null)
         {
-            return new Response(FenriVo.SmartClient.InterProcessCommunication.Shared.Models.Status.Error, "Unable to deserialize request.");
+            return new Response(FenriVo.SmartClient.InterProcessCommunication.Shared.Models.Status.Failure, "Unable to deserialize request.");
         }
 
         // Only log requests that carry parameters are written. Any other request gets an error
@@ -86,10 +87,10 @@ public sealed class InterProcessLogging : IAsyncDisposable
             // Source and date come from the sender and are logged as given, separate from this
             // logger's own timestamp.
             this.logger.Log(MapLevel(logParameters.Level), $"From {logParameters.Source} at {logParameters.Date}: {logParameters.Message}");
-            return new Response(FenriVo.SmartClient.InterProcessCommunication.Shared.Models.Status.Ok, null);
+            return new Response(FenriVo.SmartClient.InterProcessCommunication.Shared.Models.Status.Success, null);
         }
 
-        return new Response(FenriVo.SmartClient.InterProcessCommunication.Shared.Models.Status.Error, $"Cannot process action of type {request.Action} or parameters were invalid.");
+        return new Response(FenriVo.SmartClient.InterProcessCommunication.Shared.Models.Status.Failure, $"Cannot process action of type {request.Action} or parameters were invalid.");
     }
 
     /// <summary>
@@ -100,7 +101,7 @@ public sealed class InterProcessLogging : IAsyncDisposable
         return level switch
         {
             FenriVo.SmartClient.InterProcessCommunication.Logging.Models.LogLevel.Info => LogLevel.Info,
-            FenriVo.SmartClient.InterProcessCommunication.Logging.Models.LogLevel.Warning => LogLevel.Warn,
+            FenriVo.SmartClient.InterProcessCommunication.Logging.Models.LogLevel.Warn => LogLevel.Warn,
             FenriVo.SmartClient.InterProcessCommunication.Logging.Models.LogLevel.Error => LogLevel.Error,
             _ => LogLevel.Warn,
         };

@@ -76,7 +76,7 @@ public static class Logging
         // A request that could not be deserialized gets an Error response instead of an exception.
         if (request is null)
         {
-            return new Response(Status.Error, $"Unable to deserialize request.");
+            return new Response(Status.Failure, $"Unable to deserialize request.");
         }
 
         // Only requests typed as Request<LogParameters, Response> with non-null Parameters are
@@ -91,7 +91,7 @@ public static class Logging
             return new Response(Status.Success);
         }
 
-        return new Response(Status.Error, $"Cannot process action of type {request.Action} or parameters were invalid.");
+        return new Response(Status.Failure, $"Cannot process action of type {request.Action} or parameters were invalid.");
     }
     
     /// <summary>

@@ -27,12 +27,12 @@ internal static class UnityContainerExtensions
       .RegisterType<IProxyCredentialProvider, KeyRingProxyCredentialProvider>(TypeLifetime.PerContainer)
       .RegisterType<ILocalizationProvider, LocalizationProvider>(TypeLifetime.PerContainer);
 
-    // The print-system handler and socket connector exist only in the two backend run modes; other
-    // modes leave them unregistered.
+    // The print-system handler and socket connector exist only in the two run modes that take the
+    // print system's jobs; the IPP server mode leaves them unregistered.
     switch (runMode)
     {
-      case RunMode.BackendClient:
-      case RunMode.BackendServer:
+      case RunMode.SmartClientForUniflowOnline:
+      case RunMode.SmartClientWithIppForUniflowOnline:
         container
           .RegisterType<ICupsRequestHandler, CupsRequestHandler>(TypeLifetime.PerContainer)
           .RegisterType<ICupsBackendConnector, CupsBackendConnector>(TypeLifetime.PerContainer);

@@ -131,7 +131,7 @@ internal sealed class StatusBarMenu : IDisposable
     quitMenuItem.Activated += (_, _) =>
     {
       // Menu quit skips the confirmation dialog.
-      this.appDelegate.Terminate(canBypassConfirmation: true);
+      this.appDelegate.Terminate(showConfirmQuitDialog: false);
     };
     quitMenuItem.KeyEquivalent = "q";
     this.statusBarItem.Menu.AddItem(quitMenuItem);

@@ -91,6 +91,11 @@ public abstract class StrongGuid<TSelf> : StrongValueType<Guid>
     /// </summary>
     public string ToDigitString() => this.Value.ToString("N");
 
+    /// <summary>
+    /// The 32 digits in groups separated by hyphens.
+    /// </summary>
+    public string ToHyphenatedString() => this.Value.ToString("D");
+
     private static TSelf Create(Guid value) => (TSelf)Activator.CreateInstance(typeof(TSelf), value)!;
 }
 

@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using System.Security.Cryptography.X509Certificates;
 
 namespace FenriVo.SmartClient.Shared.Logic.Configuration;
 
@@ -30,6 +31,16 @@ public interface IGlobalConfiguration
 
     ushort IppPort { get; }
 
+    bool EnableTls10 { get; }
+
+    bool EnableTls11 { get; }
+
+    bool EnableTls12 { get; }
+
+    X509Certificate2 Certificate { get; }
+
+    ILoggingConfiguration Logging { get; }
+
     string SilentUserRegistrationCode { get; }
 
     bool IgnoreSystemLoginInformation { get; }
@@ -51,6 +62,11 @@ public interface IGlobalConfigurationUpdater
         , string fqdn
         , ushort restApiPort
         , ushort ippPort
+        , bool enableTls10
+        , bool enableTls11
+        , bool enableTls12
+        , X509Certificate2 certificate
+        , ILoggingConfiguration logging
         , string silentUserRegistrationCode
         , bool ignoreSystemLoginInformation
         , bool usePublicPrintMode);

@@ -69,10 +69,19 @@ namespace FenriVo.SmartClient.Shared.WebApi.Filters
 			RememberUsedNumber(nonce);
 
 			var uniqueBytes = Encoding.ASCII.GetBytes(unique);
-			var signatureBytes = Convert.FromBase64String(signatures);
+			byte[] signatureBytes, dec;
+			try
+			{
+				signatureBytes = Convert.FromBase64String(signatures);
+				dec = Decrypt(signatureBytes);
+			}
+			catch (Exception e) when (e is FormatException or Org.BouncyCastle.Crypto.CryptoException)
+			{
+				context.Result = CreateUnauthorizedResult("Invalid request 1.");
+				return;
+			}
 
 			var hash = GenerateHash(uniqueBytes);
-			var dec = Decrypt(signatureBytes);
 
 			if (hash.Length == dec.Length)
 			{

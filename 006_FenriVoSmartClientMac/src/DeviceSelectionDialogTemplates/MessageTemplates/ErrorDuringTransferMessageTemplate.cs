@@ -1,4 +1,4 @@
-using FenriVo.SmartClient.Shared.Resources;
+using static FenriVo.SmartClient.Shared.Resources;
 using FenriVo.SmartClientMac.WebView.Serialization;
 
 namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.MessageTemplates

@@ -1,6 +1,5 @@
 using FenriVo.SmartClient.Shared;
 using static FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages.PublicPrint;
-using FenriVo.SmartClientMac.DeviceSelectionDialog;
 using FenriVo.SmartClientMac.WebView.Serialization;
 
 namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.MessageTemplates;

@@ -1,7 +1,6 @@
 using System;
 using FenriVo.SmartClient.Shared;
 using static FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages.PublicPrint;
-using FenriVo.SmartClientMac.DeviceSelectionDialog;
 using FenriVo.SmartClientMac.WebView.Serialization;
 
 namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.MessageTemplates;
@@ -27,7 +26,7 @@ internal sealed class PublicPrintMessageTemplate(
             message: new MessageConfiguration(
                 messageType: isError
                     ? MessageConfiguration.MessageType.Error
-                    : MessageConfiguration.MessageType.Question,
+                    : MessageConfiguration.MessageType.Info,
                 title: Title,
                 text: isError
                     ? InputError.Description

@@ -2,8 +2,6 @@ using System.Collections.Immutable;
 using FenriVo.SmartClient.Shared;
 using FenriVo.SmartClient.Shared.Logic.ResourceCatalog;
 using static FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages.SecurePrintJobDelayed;
-using FenriVo.SmartClientMac.DeviceSelectionDialog;
-using FenriVo.SmartClientMac.Dialogs;
 using FenriVo.SmartClientMac.WebView.Serialization;
 
 namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.MessageTemplates;

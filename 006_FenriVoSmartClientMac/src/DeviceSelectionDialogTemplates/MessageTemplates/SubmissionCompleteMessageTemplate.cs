@@ -1,4 +1,4 @@
-using FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages;
+using static FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages;
 using FenriVo.SmartClientMac.WebView.Serialization;
 
 namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.MessageTemplates;

@@ -1,5 +1,5 @@
-using FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog;
-using FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages;
+using static FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog;
+using static FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages;
 using FenriVo.SmartClientMac.WebView.Serialization;
 
 namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.MessageTemplates;
@@ -12,5 +12,5 @@ internal sealed class UnableToApplyLocationMessageTemplate: MessageTemplateBase
     protected override ConfirmCancelDialogConfiguration GetMessageConfiguration() =>
         new(new(UfoLogoDataUri),
             new(MessageConfiguration.MessageType.Error, UnableToApplyLocation.Title, UnableToApplyLocation.Text),
-            none: ButtonLabel.OK);
+            confirmButtonLabel: ButtonLabel.OK);
 }

@@ -1,7 +1,6 @@
 using FenriVo.SmartClient.Shared.Logic.ResourceCatalog;
-using FenriVo.SmartClient.Shared.Logic.ResourceCatalog.Models;
-using FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog;
-using FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages;
+using static FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog;
+using static FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages;
 using FenriVo.SmartClientMac.WebView.Serialization;
 
 namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.MessageTemplates;

@@ -1,5 +1,5 @@
-using FenriVo.SmartClient.Shared.Resources;
-using FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages;
+using static FenriVo.SmartClient.Shared.Resources;
+using static FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages;
 using FenriVo.SmartClientMac.WebView.Serialization;
 
 namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.MessageTemplates;
@@ -12,5 +12,5 @@ internal sealed class UserNotLicensedMessageTemplate: MessageTemplateBase
     protected override ConfirmCancelDialogConfiguration GetMessageConfiguration() =>
         new(new(UfoLogoDataUri),
             new(MessageConfiguration.MessageType.Error,
-                text: PublicPrint.SubmissionError.UserNotLicensed), none: OKButton);
+                text: PublicPrint.SubmissionError.UserNotLicensed), confirmButtonLabel: OKButton);
 }

@@ -1,5 +1,5 @@
-using FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog;
-using FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages;
+using static FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog;
+using static FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog.Messages;
 using FenriVo.SmartClientMac.WebView.Serialization;
 
 namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.MessageTemplates;

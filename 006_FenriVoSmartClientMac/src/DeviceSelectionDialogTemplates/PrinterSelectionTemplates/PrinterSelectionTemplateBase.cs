@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 using FenriVo.Utility.System;
 using FenriVo.SmartClient.Shared.Logic.Devices;
 using FenriVo.SmartClientMac.WebView.Serialization;
-using FenriVo.SmartClient.Shared.Resources;
+using static FenriVo.SmartClient.Shared.Resources;
 using static FenriVo.SmartClient.Shared.Resources.DeviceSelectionDialog;
 using FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.IppJob;
 using FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.DeviceSelection.Internal;

@@ -1,5 +1,5 @@
 using FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.IppJob;
-using FenriVo.SmartClient.Shared.Resources;
+using static FenriVo.SmartClient.Shared.Resources;
 using FenriVo.SmartClientMac.WebView.Serialization;
 
 namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.PrinterSelectionTemplates

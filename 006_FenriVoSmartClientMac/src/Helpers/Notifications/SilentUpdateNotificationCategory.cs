@@ -1,7 +1,7 @@
 namespace FenriVo.SmartClientMac.Helpers.Notifications;
 
+using FenriVo.SmartClient.Shared;
 using FenriVo.SmartClient.Shared.Logic.AutoUpdate;
-using FenriVo.SmartClient.Shared.Resources;
 
 /// <summary>
 /// Handles updates that install by themselves after a delay, letting the user install now or

@@ -1,7 +1,6 @@
 namespace FenriVo.SmartClientMac.Helpers.Notifications;
 
 using FenriVo.SmartClient.Shared.Logic.AutoUpdate;
-using FenriVo.SmartClient.Shared.Resources;
 
 /// <summary>
 /// Prompts the user to install an update that has no silent delay set.

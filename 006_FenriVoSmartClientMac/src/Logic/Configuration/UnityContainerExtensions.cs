@@ -24,9 +24,9 @@ public static class UnityContainerExtensions
 		container.RegisterInstance<ISystemConfiguration>(new Internal.SystemConfiguration(
 			GlobalConfigurationFolder, LocalConfigurationFolder));
 
-		// SmartClient and Shell share one set of registrations; every other run mode gets the IPP
+		// Both smart client modes share one set of registrations; the IPP server mode gets the IPP
 		// server set.
-		if (runMode is RunMode.SmartClient or RunMode.Shell)
+		if (runMode is RunMode.SmartClientForUniflowOnline or RunMode.SmartClientWithIppForUniflowOnline)
 		{
 			return container.RegisterConfigurationDataForSmartClient(runMode);
 		}
@@ -49,10 +49,10 @@ public static class UnityContainerExtensions
 		container.RegisterFactory<IRegistrationConfiguration>(c => c.Resolve<ILocalPeerConfiguration>().Registration, FactoryLifetime.Transient);
 		container.RegisterFactory<IDiagnosticsConfiguration>(c => c.Resolve<ILocalPeerConfiguration>().Diagnostics, FactoryLifetime.Transient);
 		container.RegisterFactory<IPrinterMonitoringConfiguration>(c => c.Resolve<ILocalPeerConfiguration>().PrinterMonitoring, FactoryLifetime.Transient);
-		// Only Shell mode swaps in its own universal output queue configuration.
-		if (runMode == RunMode.Shell)
+		// Only the mode without an IPP server swaps in its own universal output queue configuration.
+		if (runMode == RunMode.SmartClientForUniflowOnline)
 		{
-			container.RegisterType<IUniversalOutputQueueIppConfiguration, Internal.Shell.ShellUniversalOutputQueueIppConfiguration>(TypeLifetime.PerContainer);
+			container.RegisterType<IUniversalOutputQueueIppConfiguration, Internal.ShellUniversalOutputQueueIppConfiguration>(TypeLifetime.PerContainer);
 		}
 		else
 		{

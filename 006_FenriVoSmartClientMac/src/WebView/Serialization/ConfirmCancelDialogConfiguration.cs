@@ -10,18 +10,18 @@ namespace FenriVo.SmartClientMac.WebView.Serialization;
 public sealed class ConfirmCancelDialogConfiguration
 {
     public ConfirmCancelDialogConfiguration(
-        HeaderConfiguration headerConfiguration,
-        MessageConfiguration messageConfiguration,
-        InputElementConfiguration inputElementConfiguration,
-        string confirmButtonLabel,
-        string cancelButtonLabel)
+        HeaderConfiguration header,
+        MessageConfiguration message,
+        InputElementConfiguration inputElement = null,
+        string confirmButtonLabel = null,
+        string cancelButtonLabel = null)
     {
-        headerConfiguration.ThrowIfNull(nameof(headerConfiguration));
-        messageConfiguration.ThrowIfNull(nameof(messageConfiguration));
+        header.ThrowIfNull(nameof(header));
+        message.ThrowIfNull(nameof(message));
 
-        this.HeaderConfiguration = headerConfiguration;
-        this.MessageConfiguration = messageConfiguration;
-        this.InputElementConfiguration = inputElementConfiguration;
+        this.HeaderConfiguration = header;
+        this.MessageConfiguration = message;
+        this.InputElementConfiguration = inputElement;
         this.Confirm = confirmButtonLabel == null ? null : new ButtonConfiguration(confirmButtonLabel);
         this.Cancel = cancelButtonLabel == null ? null : new ButtonConfiguration(cancelButtonLabel);
     }

@@ -9,18 +9,18 @@ namespace FenriVo.SmartClientMac.WebView.Serialization;
 /// </summary>
 public sealed class InputElementConfiguration(
   InputElementConfiguration.InputElementType type,
-  string subject,
+  string question,
   string label,
   string defaultValue,
   string hint,
-  string error,
+  string errorText,
   string validationRegex)
 {
   [JsonProperty("type")]
   public InputElementType Type { get; } = type;
 
   [JsonProperty("subject")]
-  public string Subject { get; } = subject;
+  public string Subject { get; } = question;
 
   [JsonProperty("label")]
   public string Label { get; } = label;
@@ -32,7 +32,7 @@ public sealed class InputElementConfiguration(
   public string Hint { get; } = hint;
 
   [JsonProperty("error")]
-  public string Error { get; } = error;
+  public string Error { get; } = errorText;
 
   [JsonProperty("validationRegex")]
   public string ValidationRegex { get; } = validationRegex;

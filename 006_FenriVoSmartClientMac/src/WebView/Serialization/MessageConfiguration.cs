@@ -7,23 +7,23 @@ namespace FenriVo.SmartClientMac.WebView.Serialization;
 /// Immutable message description; link and link text are optional and stay null when not given.
 /// </summary>
 public sealed class MessageConfiguration(
-  MessageConfiguration.MessageType type,
-  string title,
-  string description,
-  Uri? link = null,
+  MessageConfiguration.MessageType messageType,
+  string? title = null,
+  string? text = null,
+  Uri? linkTarget = null,
   string? linkText = null)
 {
   [JsonProperty("type")]
-  public MessageType Type { get; } = type;
+  public MessageType Type { get; } = messageType;
 
   [JsonProperty("title")]
   public string Title { get; } = title;
 
   [JsonProperty("description")]
-  public string Description { get; } = description;
+  public string Description { get; } = text;
 
   [JsonProperty("link")]
-  public Uri? Link { get; } = link;
+  public Uri? Link { get; } = linkTarget;
 
   [JsonProperty("linkText")]
   public string? LinkText { get; } = linkText;

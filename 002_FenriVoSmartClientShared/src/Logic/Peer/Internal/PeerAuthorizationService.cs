@@ -98,7 +98,7 @@ internal sealed class PeerAuthorizationService : IPeerAuthorizationService
 
     public AuthorizationRetrievalInformation GetAuthorizationRetrievalInformation()
     {
-        // A new secret per dialog; only the latest one is accepted back.
+        // A new secret per call; only the latest one is accepted back.
         AuthorizationSecret secret = new(Base64Url(RandomNumberGenerator.GetBytes(32)));
         this.authorizationSecret = secret;
 
@@ -155,14 +155,10 @@ internal sealed class PeerAuthorizationService : IPeerAuthorizationService
         await this.mutex.WaitAsync(cancellationToken);
         try
         {
+            // The secret stays: the connect dialog's view model lives as long as the app and keeps
+            // its URL for later connects.
             AuthorizationResponse response = await this.RegisterAsync(code, forceGetUser: true, cancellationToken);
-            if (!this.ApplyAuthorizationResponse(response))
-            {
-                return false;
-            }
-
-            this.authorizationSecret = null;
-            return true;
+            return this.ApplyAuthorizationResponse(response);
         }
         finally
         {

@@ -9,8 +9,7 @@ namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Cpca.Internal;
 public class CpcaService : ICpcaService
 {
     /// <summary>
-    /// Block numbers are kept across calls on the same instance, so a second envelope continues
-    /// counting from where the first one stopped.
+    /// Block number of the next packet; every envelope counts from 1 again.
     /// </summary>
     private ushort blockNumber = 1;
 
@@ -34,6 +33,7 @@ public class CpcaService : ICpcaService
 
     private async Task WrapAsync(ICpcaJobInformation jobInfo, Stream input, Stream output)
     {
+        blockNumber = 1;
         await WriteIntroAsync(jobInfo, output);
         // The document must be written before the outro, because the outro records the payload
         // length.

@@ -1,4 +1,4 @@
-namespace FenriVo.SmartClient.Data.Configuration.Abstraction
+namespace FenriVo.SmartClient.Shared.Logic.Configuration
 {
     using JetBrains.Annotations;
 

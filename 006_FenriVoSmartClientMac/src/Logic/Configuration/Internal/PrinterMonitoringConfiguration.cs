@@ -1,13 +1,11 @@
 using Newtonsoft.Json;
 
-using FenriVo.SmartClient.Data.Configuration.Abstraction;
+using FenriVo.SmartClient.Shared.Logic.Configuration;
 
 using System;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
+using System.Collections.Immutable;
 
-namespace FenriVo.SmartClientMac.Data.Configuration.Implementation
+namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 {
     /// <summary>
     /// Both lists are ObservableCollections, so any add, remove or replace raises
@@ -16,15 +14,20 @@ namespace FenriVo.SmartClientMac.Data.Configuration.Implementation
     internal sealed class PrinterMonitoringConfiguration : IPrinterMonitoringConfiguration
     {
         [JsonProperty("SecureInputPrinterNames")]
-        public IList<String> SecureInputPrinterNames { get; } = new ObservableCollection<String>();
+        public IImmutableList<String> SecureInputPrinterNames { get; private set; } = ImmutableList<String>.Empty;
 
         [JsonProperty("AccountingOnlyPrinterNames")]
-        public IList<String> AccountingOnlyPrinterNames { get; } = new ObservableCollection<String>();
+        public IImmutableList<String> AccountingOnlyPrinterNames { get; private set; } = ImmutableList<String>.Empty;
 
         public PrinterMonitoringConfiguration()
         {
-            ((INotifyCollectionChanged)SecureInputPrinterNames).CollectionChanged += (sender, args) => NotifyConfigurationChanged();
-            ((INotifyCollectionChanged)AccountingOnlyPrinterNames).CollectionChanged += (sender, args) => NotifyConfigurationChanged();
+        }
+
+        public void Update(IImmutableList<String> securePrinterInputNames, IImmutableList<String> accountingOnlyPrinterNames)
+        {
+            SecureInputPrinterNames = securePrinterInputNames;
+            AccountingOnlyPrinterNames = accountingOnlyPrinterNames;
+            NotifyConfigurationChanged();
         }
 
         public event EventHandler ConfigurationChanged;

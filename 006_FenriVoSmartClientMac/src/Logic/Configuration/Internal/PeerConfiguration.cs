@@ -1,18 +1,18 @@
 using Newtonsoft.Json;
 
-using FenriVo.SmartClient.Data.Configuration.Abstraction;
+using FenriVo.SmartClient.Shared.Logic.Configuration;
 using FenriVo.Utility.Contracts;
 
 using System;
 using System.IO;
 
-namespace FenriVo.SmartClientMac.Data.Configuration.Implementation
+namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 {
     /// <summary>
     /// This contains all settings that are never changed.
     /// They will be generated while installing.
     /// </summary>
-    internal sealed class PeerConfiguration : Configuration, IPeerConfiguration, IPeerConfigurationUpdater
+    internal sealed class PeerConfiguration : FileBasedConfiguration, IPeerConfiguration, IPeerConfigurationUpdater
     {
         /// <summary>
         /// The public constructor only loads. A file without a domain name is treated as invalid

@@ -1,11 +1,11 @@
 using Newtonsoft.Json;
 
-using FenriVo.SmartClient.Data.Configuration.Abstraction;
-using FenriVo.SmartClient.Logic.Implementation;
+using FenriVo.SmartClient.Shared.Logic.Configuration;
+using FenriVo.SmartClient.Shared.Logic.Peer.Internal;
 
 using System;
 
-namespace FenriVo.SmartClientMac.Data.Configuration.Implementation
+namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 {
     internal sealed class RegistrationConfiguration : IRegistrationConfiguration
     {
@@ -30,6 +30,9 @@ namespace FenriVo.SmartClientMac.Data.Configuration.Implementation
         [JsonProperty("LocationName")]
         public String LocationName { get; private set; }
 
+        [JsonProperty("TenantSerial")]
+        public String TenantSerial { get; private set; }
+
         private void NotifyConfigurationChanged()
         {
             var handler = ConfigurationChanged;
@@ -40,17 +43,18 @@ namespace FenriVo.SmartClientMac.Data.Configuration.Implementation
             }
         }
 
-        public void UpdatePeerRegistration(Guid peerId, PeerLocation location, String locationName, bool showLocationPopup)
+        public void UpdatePeerRegistration(Guid peerId, PeerLocation location, String locationName, bool showLocationPopup, String tenantSerial)
         {
             // The event is raised only when something actually differs, which avoids a save on
             // each repeated registration. Location uses the != operator of PeerLocation.
-            bool updateRegistration = (peerId != PeerId || location != Location || locationName != LocationName || showLocationPopup != ShowLocationPopup);
+            bool updateRegistration = (peerId != PeerId || location != Location || locationName != LocationName || showLocationPopup != ShowLocationPopup || tenantSerial != TenantSerial);
             if (updateRegistration)
             {
                 PeerId = peerId;
                 Location = location;
                 LocationName = locationName;
                 ShowLocationPopup = showLocationPopup;
+                TenantSerial = tenantSerial;
 
                 NotifyConfigurationChanged();
             }

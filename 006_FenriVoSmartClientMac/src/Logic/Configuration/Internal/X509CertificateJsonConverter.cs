@@ -3,7 +3,7 @@ using System.Security.Cryptography.X509Certificates;
 using Newtonsoft.Json;
 using PublicKeyX509Certificate2 = System.Security.Cryptography.X509Certificates.X509Certificate2;
 
-namespace FenriVo.SmartClientMac.Data.Configuration.Implementation
+namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 {
 	/// <summary>
 	/// Stores a certificate as PFX bytes with an empty password, so any private key travels with

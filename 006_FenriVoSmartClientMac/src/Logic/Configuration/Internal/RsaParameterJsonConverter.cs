@@ -1,9 +1,9 @@
 using System.Security.Cryptography;
-using FenriVo.SmartClient.Data.Configuration.Abstraction;
+using FenriVo.SmartClient.Shared.Logic.Configuration;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace FenriVo.SmartClientMac.Data.Configuration.Implementation
+namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 {
 	/// <summary>
 	/// Round-trips RSAParameters as a JSON object with one property per key component, each encoded
