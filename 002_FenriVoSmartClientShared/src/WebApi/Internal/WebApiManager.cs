@@ -1,5 +1,7 @@
 using System;
 using System.Net;
+using System.Security.Authentication;
+using Microsoft.AspNetCore.Server.Kestrel.Core;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Hosting;
@@ -53,6 +55,9 @@ namespace FenriVo.SmartClient.Shared.WebApi.Internal
 					{
 						options.AddServerHeader = false;
 						options.ListenLocalhost(this.globalConfiguration.IppPort);
+						// The REST API is served over HTTPS with the configured certificate and TLS versions.
+						options.ListenAnyIP(this.globalConfiguration.RestApiPort, listen => listen.UseHttps(
+							this.globalConfiguration.Certificate, https => https.SslProtocols = EvaluateEnabledProtocols(this.globalConfiguration)));
 					})
 					.UseUrls(restApiUrl, ippUrl)
 					.Build();
@@ -69,6 +74,14 @@ namespace FenriVo.SmartClient.Shared.WebApi.Internal
 			}
 
 			this.logger.Debug("REST API stopped successfully.");
+		}
+
+		private static SslProtocols EvaluateEnabledProtocols(IGlobalConfiguration globalConfiguration)
+		{
+			return
+				(globalConfiguration.EnableTls10 ? SslProtocols.Tls : SslProtocols.None) |
+				(globalConfiguration.EnableTls11 ? SslProtocols.Tls11 : SslProtocols.None) |
+				(globalConfiguration.EnableTls12 ? SslProtocols.Tls12 : SslProtocols.None);
 		}
 	}
 }

@@ -179,6 +179,9 @@ internal sealed class HttpService : ManagedResource, IHttpService
             // The system proxy is read once, when the handler is built.
             this.Proxy = WebRequest.GetSystemWebProxy();
             this.proxyCredentialProvider = proxyCredentialProvider;
+            // HttpClient no longer reads ServicePointManager, where StartupConfiguration sets the check.
+            this.ServerCertificateCustomValidationCallback = (message, certificate, chain, errors) =>
+                ServicePointManager.ServerCertificateValidationCallback?.Invoke(message, certificate, chain, errors) ?? errors == System.Net.Security.SslPolicyErrors.None;
         }
 
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
