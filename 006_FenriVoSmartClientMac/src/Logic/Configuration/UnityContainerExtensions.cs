@@ -88,6 +88,8 @@ public static class UnityContainerExtensions
 			Internal.PeerConfiguration.CreateNew(c.Resolve<ISystemConfiguration>()), FactoryLifetime.Transient);
 		container.RegisterFactory<IPeerConfigurationUpdater>(c =>
 			Internal.PeerConfiguration.CreateNew(c.Resolve<ISystemConfiguration>()), FactoryLifetime.Transient);
+		container.RegisterFactory<IWebSubmissionConfigurationUpdater>(c =>
+			Internal.WebSubmissionConfiguration.CreateNew(c.Resolve<ISystemConfiguration>()), FactoryLifetime.Transient);
 
 		return container;
 	}
