@@ -97,7 +97,8 @@ namespace FenriVo.SmartClientMac {
                         container.Resolve<IWebApiManager>().StartHostingAsync(cancellation.Token),
                         container.Resolve<IPeerRegistrationService>().StartRegistrationLoopAsync(cancellation.Token),
                         container.Resolve<IEmergencyModeService>().StartEmergencyModeStatusRetrievalAsync(cancellation.Token),
-                        container.Resolve<IPrintJobSubmissionService>().StartQueueAsync(cancellation.Token),
+                        // Only the mode with an IPP server registers the submission queue.
+                        container.IsRegistered<IPrintJobSubmissionService>() ? container.Resolve<IPrintJobSubmissionService>().StartQueueAsync(cancellation.Token) : Task.CompletedTask,
                         container.Resolve<IDeviceManagementService>().StartDevicesRetrievalAsync(cancellation.Token));
                 });
 
