@@ -104,6 +104,11 @@ public sealed class PrintJobInfo : IPrintJobInfo
     /// </summary>
     private class FileInfoApiModel
     {
+        [JsonConstructor]
+        private FileInfoApiModel()
+        {
+        }
+
         public FileInfoApiModel(FileInfo fileInfo)
         {
             OriginalPath = fileInfo.FullName;

@@ -308,7 +308,7 @@ namespace FenriVo.SmartClient.Shared.Logic.PrinterMonitoring.Internal
                     SpoolFilePath = spoolFilePath
                 };
                 using (var writer = infoFile.CreateText())
-                    writer.Write(JsonConvert.SerializeObject(info));
+                    writer.Write(JsonConvert.SerializeObject(info, jsonSerializerSettings));
                 return info;
             }
             catch (Exception exception)
