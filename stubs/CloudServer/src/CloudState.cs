@@ -56,6 +56,11 @@ internal sealed class CloudState
     this.RegistrationCode = configuration["registrationCode"];
     this.TokenLifetime = configuration.GetValue("tokenLifetime", 3600);
     this.CredentialsLifetime = configuration.GetValue("credentialsLifetime", 365);
+    // --lockedDevice=<id>: another release holds the device (an open exclusive forwarding job).
+    if (Guid.TryParse(configuration["lockedDevice"], out Guid lockedDevice))
+    {
+      this.ForwardingJobs[Guid.NewGuid()] = new ForwardingJob(lockedDevice, true, string.Empty, true);
+    }
   }
 
   public string DevicesFile { get; }

@@ -21,7 +21,11 @@ public abstract class MessageTemplateBase : DeviceSelectionDialogTemplateBase
     protected abstract ConfirmCancelDialogConfiguration GetMessageConfiguration();
 
     protected override string GetHtmlContent(IDeviceSelectionInformation deviceSelectionInformation, StringBuilder templateContent)
-        => templateContent
-            .Replace("{Var:MSG_CFG}", JsonConvert.SerializeObject(this.GetMessageConfiguration(), this.JsonSerializerSettings))
+    {
+        ConfirmCancelDialogConfiguration configuration = this.GetMessageConfiguration();
+        return templateContent
+            .Replace("{Var:MSG_TITLE}", System.Net.WebUtility.HtmlEncode(configuration.MessageConfiguration.Title))
+            .Replace("{Var:MSG_CFG}", JsonConvert.SerializeObject(configuration, this.JsonSerializerSettings))
             .ToString();
+    }
 }

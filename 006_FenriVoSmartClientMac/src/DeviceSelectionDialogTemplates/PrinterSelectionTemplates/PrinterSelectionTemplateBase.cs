@@ -46,7 +46,8 @@ namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.PrinterSelection
                     })
                     .ToList(),
                 JsonSerializerSettings);
-            var messageConfigJson = JsonConvert.SerializeObject(GetMessageConfiguration(deviceSelectionInformation), JsonSerializerSettings);
+            var messageConfig = GetMessageConfiguration(deviceSelectionInformation);
+            var messageConfigJson = JsonConvert.SerializeObject(messageConfig, JsonSerializerSettings);
 
             // The "as" cast yields null for any other parameter type, and the Replace chain below
             // reads its members directly, so callers must pass DeviceSelectionParameters.
@@ -58,6 +59,7 @@ namespace FenriVo.SmartClientMac.DeviceSelectionDialogTemplates.PrinterSelection
                 .Replace("{Var:PRINTER_LIST}", printerListJson)
                 .Replace("{Var:EXCLUDE_PRINTERID}", "\"" + (inputParameters.ExcludedPrinterId?.ToHyphenatedString() ?? string.Empty) + "\"")
                 .Replace("{Var:RECENT_PRINTERID}", "\"" + (inputParameters.RecentSelectedPrinterId?.ToHyphenatedString() ?? string.Empty) + "\"")
+                .Replace("{Var:MSG_TITLE}", System.Net.WebUtility.HtmlEncode(string.IsNullOrEmpty(messageConfig.Title) ? messageConfig.Description : messageConfig.Title))
                 .Replace("{Var:MSG_CFG}", messageConfigJson)
                 .Replace("{Var:CANCEL_BUTTON}", ButtonLabel.Cancel)
                 .Replace("{Var:SHOW_SECUREPRINT}", inputParameters.AddSecurePrint.ToString().ToLower())
