@@ -1,6 +1,7 @@
 using System;
 
 using FenriVo.SmartClient.Shared.Logic.Configuration;
+using Newtonsoft.Json;
 
 namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 {
@@ -8,6 +9,7 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 	{
 		public event EventHandler? ConfigurationChanged;
 
+		[JsonProperty(nameof(LaunchUpdateOnStart))]
 		public bool LaunchUpdateOnStart { get; private set; }
 
 		/// <summary>
