@@ -2,6 +2,7 @@
 // commands on standard input), the storyboard, windows and their controllers, the status-bar menu,
 // alerts and save panels. What the host shows is printed as lines starting "[mac] ".
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Xml.Linq;
 using Foundation;
 using ObjCRuntime;
@@ -59,7 +60,18 @@ public class NSApplication : NSObject
       typeof(NSApplicationDelegate).IsAssignableFrom(type) && type.GetCustomAttribute<RegisterAttribute>()?.Name == "AppDelegate");
 
     Host.Start();
-    SharedApplication.Delegate = (NSApplicationDelegate)Activator.CreateInstance(delegateType);
+    try
+    {
+      SharedApplication.Delegate = (NSApplicationDelegate)Activator.CreateInstance(delegateType);
+    }
+    catch (TargetInvocationException exception)
+    {
+      // As in AppKit, a delegate that cannot be created ends the process with its exception; no
+      // run loop will run, so the caller's continuations must not wait for one.
+      Host.Stop();
+      ExceptionDispatchInfo.Throw(exception.InnerException);
+    }
+
     SharedApplication.Delegate.DidFinishLaunching(new NSNotification("NSApplicationDidFinishLaunchingNotification", SharedApplication));
     Host.Run(Commands.Execute);
   }

@@ -59,6 +59,13 @@ internal static class Host
     }) { IsBackground = true, Name = "stdin" }.Start();
   }
 
+  /// <summary>Gives up the main thread before the loop runs: work runs on the calling thread again.</summary>
+  public static void Stop()
+  {
+    mainThread = null;
+    SynchronizationContext.SetSynchronizationContext(null);
+  }
+
   /// <summary>
   /// Runs queued work and input commands until the process exits. End of input does not quit: the
   /// loop keeps running queued work (so the app can run with standard input from /dev/null).
