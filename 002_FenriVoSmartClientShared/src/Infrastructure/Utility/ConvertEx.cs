@@ -18,12 +18,12 @@ public static class ConvertEx {
             throw new ArgumentException("toBase is not between 2 and 36", "toBase");
         }
 
-        // Digits are appended least significant first, so the text is reversed: 36 in base 10
-        // gives "63". Zero gives "0".
+        // Digits are found least significant first and each is put in front of the text, so it
+        // reads most significant first: 36 in base 10 gives "36". Zero gives "0".
         string result = string.Empty;
         do {
             int index = (int) ( value % toBase );
-            result += Digits[index];
+            result = Digits[index] + result;
             value /= toBase;
         }
         while (value > 0);
