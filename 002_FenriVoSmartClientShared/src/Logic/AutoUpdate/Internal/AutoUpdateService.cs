@@ -224,7 +224,13 @@ internal sealed class AutoUpdateService : ManagedResource, IAutoUpdateService {
         }
         catch ( RemoteServerException exception ) when ( exception.IsOrContainsExceptionOfType<SocketException>() && !isSecondAttempt ) {
             this.logger.Error(exception, $"Could not check for update: {exception.Message}. Trying again in 1 minute.");
-            await Task.Delay(TimeSpan.FromMinutes(1), this.cancellation.Token);
+            try {
+                await Task.Delay(TimeSpan.FromMinutes(1), this.cancellation.Token);
+            }
+            catch (OperationCanceledException) {
+                this.logger.Info($"Auto Update check has been interrupted by signalled program exit.");
+                return;
+            }
             await this.CheckForUpdateAsync(true);
         }
         catch (OperationCanceledException) {
