@@ -1,8 +1,6 @@
 // Stand-in for the cloud print service the client talks to (management API, registration and
 // tokens, blob storage, emergency-mode status, resource catalog, package updates and the
 // web-submission server); the sign-in design is in ../AUTHORIZATION.md.
-using System.Net;
-using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using CloudServer;
 
@@ -16,7 +14,7 @@ if (string.IsNullOrEmpty(builder.Configuration["urls"]))
   builder.WebHost.UseUrls("https://localhost:443");
 }
 
-X509Certificate2 certificate = CreateCertificate();
+X509Certificate2 certificate = LoadCertificate();
 builder.WebHost.ConfigureKestrel(kestrel => kestrel.ConfigureHttpsDefaults(https => https.ServerCertificate = certificate));
 
 CloudState cloud = new(builder.Configuration);
@@ -52,17 +50,9 @@ app.Lifetime.ApplicationStarted.Register(() =>
 });
 app.Run();
 
-// Self-signed server certificate for localhost, made fresh at every start.
-static X509Certificate2 CreateCertificate()
+// The server certificate for localhost that stubs/setup made and this machine trusts.
+static X509Certificate2 LoadCertificate()
 {
-  using RSA key = RSA.Create(2048);
-  CertificateRequest request = new("CN=localhost", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-  SubjectAlternativeNameBuilder names = new();
-  names.AddDnsName("localhost");
-  names.AddIpAddress(IPAddress.Loopback);
-  names.AddIpAddress(IPAddress.IPv6Loopback);
-  request.CertificateExtensions.Add(names.Build());
-  request.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension([new Oid("1.3.6.1.5.5.7.3.1")], false));
-  using X509Certificate2 created = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
-  return X509CertificateLoader.LoadPkcs12(created.Export(X509ContentType.Pfx), null);
+  using X509Certificate2 loaded = X509Certificate2.CreateFromPemFile("/etc/smartclient-standin/cloud.crt", "/etc/smartclient-standin/cloud.key");
+  return X509CertificateLoader.LoadPkcs12(loaded.Export(X509ContentType.Pfx), null);
 }

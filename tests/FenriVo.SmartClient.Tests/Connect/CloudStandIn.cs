@@ -11,8 +11,8 @@ namespace FenriVo.SmartClient.Tests.Connect;
 /// <summary>
 /// The cloud stand-in on https://localhost:443, where the client looks for its management server:
 /// one already listening there is used as it is; otherwise its build output is started with a
-/// temporary data folder and stopped at the end. The client accepts its certificate as the app
-/// does, through the startup configuration.
+/// temporary data folder and stopped at the end. The client accepts its certificate because
+/// stubs/setup made this machine trust it.
 /// </summary>
 public sealed class CloudStandIn : IDisposable
 {
