@@ -129,7 +129,7 @@ internal sealed class DiagnosticsService : ManagedResource, IDiagnosticsService
 
     private async Task<FileInfo> CollectSmartClientLogAsync(ILogging logging)
     {
-        var filePath = Path.Combine(Path.GetTempPath(), "SmartClientDiagnostics.log");
+        var filePath = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName, "SmartClientDiagnostics.log");
         var fileInfo = new FileInfo(filePath);
 
         try
