@@ -69,7 +69,7 @@ internal sealed class DeviceServer : IDeviceServer
 
     /// <summary>
     /// Streams the envelope file over a raw TCP connection to the host and port of the URI. A
-    /// SocketException is logged and swallowed. Any other exception is logged and rethrown as
+    /// SocketException is logged and rethrown. Any other exception is logged and rethrown as
     /// SocketException with error code -1.
     /// </summary>
     public async Task SendMailboxRequestAsync(Uri uploadUri, TempFile cpcaEnvelope, CancellationToken cancellationToken)
@@ -90,6 +90,7 @@ internal sealed class DeviceServer : IDeviceServer
         catch (SocketException s)
         {
             logger.Error(s, "Could not send request to mailbox, socket exception "+s.Message+".");
+            throw;
         }
         catch (Exception e)
         {
