@@ -5,17 +5,17 @@ public class PeerCredentialsInfo
     public string ClientID { get; set; }
     public string ClientSecret { get; set; }
     /// <summary>
-    /// Stored as file time ticks, so setting a value converts it back to a UTC DateTime.
+    /// Stored as file time ticks, so setting a value converts it back to a UTC DateTime; zero stands for no expiration.
     /// </summary>
     public long CredentialsExpireTicks
     {
         get
         {
-            return this.CredentialsExpiration.ToFileTimeUtc();
+            return this.CredentialsExpiration < DateTime.FromFileTimeUtc(0) ? 0 : this.CredentialsExpiration.ToFileTimeUtc();
         }
         set
         {
-            this.CredentialsExpiration = DateTime.FromFileTimeUtc(value);
+            this.CredentialsExpiration = value == 0 ? DateTime.MinValue : DateTime.FromFileTimeUtc(value);
         }
     }
 
