@@ -38,11 +38,16 @@ internal sealed class AttributeData
         // ConvertToTwoBytes.
         var codeSet = CpcaByteHelper.ConvertToTwoBytes(1010);
 
+        if (truncation is null && Encoding.UTF8.GetByteCount(input) > byte.MaxValue)
+        {
+            truncation = byte.MaxValue;
+        }
+
         if (truncation is null)
         {
             var encoded = Encoding.UTF8.GetBytes(input);
-            // The length is a single byte, so encodings longer than 255 bytes wrap around. For
-            // example, 300 bytes are written as length 44.
+            // The length is a single byte, so encodings longer than 255 bytes are truncated
+            // above to fit it.
             var length = CpcaByteHelper.ConvertToOneByte((byte)encoded.Length);
             return new AttributeData(new[]
             {
