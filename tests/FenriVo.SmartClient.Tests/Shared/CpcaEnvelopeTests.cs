@@ -71,6 +71,30 @@ public sealed class CpcaEnvelopeTests
     Assert.Equal(Hex(first), Hex(second));
   }
 
+  [Fact]
+  public async Task LongNameAndWholeChunksReadInPieces_KeepTheEnvelopeWellFormed()
+  {
+    // The name detail's length is one byte, so a 300-byte name is cut to 255; a document of whole
+    // 1024-byte chunks ends with one empty chunk, the only one flagged last.
+    var job = new CpcaJobInformation("alice", new string('n', 300), boxNumber: null, forceMonochrome: false, copyCount: 1, DuplexMode.None, Stapling.None, HolePunch.None);
+    var document = Enumerable.Range(0, 2048).Select(i => (byte)i).ToArray();
+
+    using var envelope = await new CpcaService().CreateCpcaEnvelopeAsync(job, new TrickleStream(document));
+    var packets = Split(await File.ReadAllBytesAsync(envelope.FullName));
+
+    Assert.Contains(" 01 17 01 02 03 F2 FF " + Hex(Encoding.ASCII.GetBytes(new string('n', 255))) + " ", Hex(packets[0].Parameter) + " ");
+    Assert.Equal(
+      [(2, "01 " + Hex(document[..1024])), (2, "01 " + Hex(document[1024..])), (0, "01")],
+      packets.Where(p => p.Op == 26).Select(p => (p.Flags, Hex(p.Parameter))).ToArray());
+  }
+
+  /// <summary>Hands out at most 100 bytes a read, as network and pipe streams may.</summary>
+  private sealed class TrickleStream(byte[] bytes) : MemoryStream(bytes)
+  {
+    public override Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken)
+      => base.ReadAsync(buffer, offset, Math.Min(count, 100), cancellationToken);
+  }
+
   private static async Task<byte[]> EnvelopeAsync(CpcaService service, ICpcaJobInformation job, byte[] document)
   {
     using var envelope = await service.CreateCpcaEnvelopeAsync(job, new MemoryStream(document));

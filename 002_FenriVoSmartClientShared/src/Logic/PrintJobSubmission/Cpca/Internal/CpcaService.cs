@@ -114,14 +114,26 @@ public class CpcaService : ICpcaService
 
             // All chunk headers share one block number; it is increased only after the whole
             // document is written.
-            Send m = new Send((ushort)thisChunk, remaining == 0);
+            Send m = new Send((ushort)thisChunk, iChunk == chunks - 1);
             m.SetBlockNumber(blockNumber);
             var bytes = m.GetBytes();
             await output.WriteAsync(bytes, 0, bytes.Length);
 
-            // A single read may return fewer bytes than asked for, yet the whole buffer slice is
-            // written, which can include stale bytes. The check below then throws.
-            totalRead += await input.ReadAsync(buffer, 0, thisChunk);
+            // A single read may return fewer bytes than asked for, so reading repeats until the
+            // chunk is full or the input ends. A short input makes the check below throw.
+            var chunkRead = 0;
+            while (chunkRead < thisChunk)
+            {
+                var n = await input.ReadAsync(buffer, chunkRead, thisChunk - chunkRead);
+                if (n == 0)
+                {
+                    break;
+                }
+
+                chunkRead += n;
+            }
+
+            totalRead += chunkRead;
             await output.WriteAsync(buffer, 0, thisChunk);
         }
 
