@@ -68,6 +68,7 @@ internal sealed class DeviceSelectionWindowService : IDeviceSelectionWindowServi
         {
             lastSelectedMessageWindowAction = MessageWindowAction.Cancel;
             dialogs.HideDeviceSelectionDialog();
+            isWindowShowing = false;
         }
     }
 
@@ -249,7 +250,7 @@ internal sealed class DeviceSelectionWindowService : IDeviceSelectionWindowServi
 
         dialogs.ShowDeviceSelectionDialog();
 
-        // Polls every 100 ms until a callback clears the flag; cancellation throws out of
+        // Polls every 100 ms until a callback or CancelMessageWindow clears the flag; cancellation throws out of
         // Task.Delay and leaves isWindowShowing set to true.
         while (isWindowShowing)
         {
