@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
@@ -13,9 +14,9 @@ namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal;
 internal sealed class JobQueue
 {
     /// <summary>
-    /// Not synchronized; submission and listening share it without locking.
+    /// Thread-safe; submission and listening share it without locking.
     /// </summary>
-    private readonly Queue<IJob> queue = new();
+    private readonly ConcurrentQueue<IJob> queue = new();
 
     public bool IsListening { get; private set; }
 
@@ -49,10 +50,10 @@ internal sealed class JobQueue
                     // Checks at most one job every 100 ms, so a burst drains at that rate.
                     await Task.Delay(100, cancellationToken);
 
-                    if (queue.Count > 0)
+                    if (queue.TryDequeue(out var job))
                     {
                         // The next job waits until this listener call completes.
-                        await listener(queue.Dequeue(), cancellationToken);
+                        await listener(job, cancellationToken);
                     }
                 }
                 catch (OperationCanceledException)
