@@ -211,7 +211,7 @@ namespace FenriVo.SmartClient.Shared.Logic.PrinterMonitoring.Internal
 
                                 logger.Debug($"Successfully uploaded '{requestFile.FullName}'.");
                             }
-                            catch (Exception exception) when (!(exception is OperationCanceledException))
+                            catch (Exception exception) when (!(exception is OperationCanceledException && cancellation.IsCancellationRequested))
                             {
                                 logger.Error(exception, $"Failed to upload '{requestFile.FullName}': {exception.Message}");
                                 logger.Debug($"Details: {exception}");
