@@ -17,12 +17,13 @@ namespace FenriVo.SmartClient.Tests.PrintSystem;
 public sealed class PrinterMonitoringTests
 {
   // Rule 1: secure print for "HR-<digits>" (a raw expression); rule 2: accounting only for any name
-  // or description containing "Office" or "Lab", except "Guest".
+  // or description containing "Office" or "Lab" (one a line, CRLF as the service may send), except
+  // "Guest".
   private const string Rules = """
     {"PeersConfigurationId":"5c0e4c52-2a0e-4d4b-9a57-3f1a6f0b7a10","EnableSecurePrint":true,"EnableAccountingOnly":true,
      "PrinterMonitoringRules":[
        {"RuleType":"SecurePrint","IncludeSpoolerNames":"{^HR-\\d+$}","ExcludeSpoolerNames":null},
-       {"RuleType":"AccountingOnly","IncludeSpoolerNames":"Office\nLab","ExcludeSpoolerNames":"Guest"}]}
+       {"RuleType":"AccountingOnly","IncludeSpoolerNames":"Office\r\nLab","ExcludeSpoolerNames":"Guest"}]}
     """;
 
   private readonly HashSet<string> monitored = new();

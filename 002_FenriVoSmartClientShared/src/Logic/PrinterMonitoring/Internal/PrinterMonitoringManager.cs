@@ -134,7 +134,7 @@ internal sealed class PrinterMonitoringManager : IPrinterMonitoringManager
             return null;
         }
 
-        var trimmedPatterns = patterns.Split('\r', '\n').Select(p => p.Trim());
+        var trimmedPatterns = patterns.Split('\r', '\n').Select(p => p.Trim()).Where(p => p.Length > 0);
         var convertedPatterns = trimmedPatterns.Select(p => p.StartsWith("{", StringComparison.Ordinal) && p.EndsWith("}", StringComparison.Ordinal)
             ? p.Substring(1, p.Length - 2)
             : Regex.Escape(p));
