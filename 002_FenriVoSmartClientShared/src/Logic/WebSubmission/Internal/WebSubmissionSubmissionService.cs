@@ -230,8 +230,8 @@ internal sealed class WebSubmissionSubmissionService : ManagedResource, ISubmiss
                 Query = MmtypeQueryParameter + "&" + FileQueryKey + "=" + Uri.EscapeDataString(fileid)
             }
             .ExtendPath(JobTicketPath).Uri;
-        // The whole ticket URL is data-escaped before it is handed to the shell to open.
-        var jobUrl = Uri.EscapeDataString(jobticketUri.ToString());
+        // The absolute ticket URL, with its query already escaped, is handed to the shell to open.
+        var jobUrl = jobticketUri.AbsoluteUri;
         logger.Debug($"{nameof(WebSubmissionSubmissionService)}: Attempt to open: '{jobUrl}'");
         // UseShellExecute lets the OS open the URL in the user's default browser.
         Process.Start(new ProcessStartInfo(jobUrl) { UseShellExecute = true, Verb = "open" });
