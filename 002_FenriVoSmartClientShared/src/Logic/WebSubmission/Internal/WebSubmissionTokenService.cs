@@ -197,8 +197,8 @@ internal sealed class WebSubmissionTokenService : ManagedResource, IWebSubmissio
 
     private void OpenRegistrationUrlToUser()
     {
-        // The whole URL is percent-escaped before being started, e.g. "://" becomes "%3A%2F%2F".
-        var urlString = Uri.EscapeDataString(registrationUri.ToString());
+        // The absolute URL is started as is; its query values were escaped when it was built.
+        var urlString = registrationUri.AbsoluteUri;
         logger.Debug($"{nameof(WebSubmissionTokenService)}: Attempt to open: '{urlString}'");
         Process.Start(urlString);
     }
