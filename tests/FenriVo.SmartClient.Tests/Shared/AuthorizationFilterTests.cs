@@ -37,16 +37,17 @@ public sealed class AuthorizationFilterTests
   }
 
   [Fact]
-  public async Task ReusedNonce_IsRefusedBeforeTheSignatureIsRead()
+  public async Task RefusedRequest_DoesNotUseUpItsNonce()
   {
-    // The nonce is remembered before the signature is checked, so a refused first use burns it too.
+    // Only a request whose signature holds uses up its nonce, so refused requests cannot push
+    // used ones out of the bounded list.
     var query = $"?guid={User}&nonce={Guid.NewGuid()}&signature=AAAA";
-    await Record.ExceptionAsync(() => Filter(RegistrationStatus.Registered).OnAuthorizationAsync(Request(query)));
+    await Filter(RegistrationStatus.Registered).OnAuthorizationAsync(Request(query));
     var again = Request(query);
 
     await Filter(RegistrationStatus.Registered).OnAuthorizationAsync(again);
 
-    Assert.Equal((401, "Failed to validate request."), Refusal(again));
+    Assert.Equal((401, "Invalid request 1."), Refusal(again));
   }
 
   [Fact]

@@ -24,6 +24,8 @@ namespace FenriVo.SmartClient.Shared.WebApi.Filters
 
 		private static readonly ConcurrentQueue<string> UsedNumbers = new();
 
+		private static readonly object UsedNumbersLock = new();
+
 		private static readonly Org.BouncyCastle.Crypto.AsymmetricKeyParameter PublicKey = Org.BouncyCastle.Security.PublicKeyFactory.CreateKey(Convert.FromBase64String(PublicKeyBase64));
 
 		private readonly IPeerRegistrationService peerRegistrationService;
@@ -66,7 +68,6 @@ namespace FenriVo.SmartClient.Shared.WebApi.Filters
 				context.Result = CreateUnauthorizedResult("Failed to validate request.");
 				return;
 			}
-			RememberUsedNumber(nonce);
 
 			var uniqueBytes = Encoding.ASCII.GetBytes(unique);
 			byte[] signatureBytes, dec;
@@ -89,6 +90,10 @@ namespace FenriVo.SmartClient.Shared.WebApi.Filters
 				{
 					context.Result = CreateUnauthorizedResult("Invalid request 1.");
 				}
+				else if (!TryRememberUsedNumber(nonce))
+				{
+					context.Result = CreateUnauthorizedResult("Failed to validate request.");
+				}
 				return;
 			}
 
@@ -96,6 +101,10 @@ namespace FenriVo.SmartClient.Shared.WebApi.Filters
 			{
 				context.Result = CreateUnauthorizedResult("Invalid request 2.");
 				return;
+			}
+			if (!TryRememberUsedNumber(nonce))
+			{
+				context.Result = CreateUnauthorizedResult("Failed to validate request.");
 			}
 		}
 
@@ -107,6 +116,20 @@ namespace FenriVo.SmartClient.Shared.WebApi.Filters
 				ContentType = "application/xml",
 				Content = new Error { Message = message }.SerializeAsXml(),
 			};
+		}
+
+		private static bool TryRememberUsedNumber(string nonce)
+		{
+			lock (UsedNumbersLock)
+			{
+				if (UsedNumbers.Contains(nonce))
+				{
+					return false;
+				}
+
+				RememberUsedNumber(nonce);
+				return true;
+			}
 		}
 
 		private static void RememberUsedNumber(string nonce)
