@@ -103,7 +103,7 @@ internal sealed class MessageReceiver(Logger logger, CancellationToken cancellat
             ErrorDialog = false,
             RedirectStandardError = false,
             FileName = @"/usr/bin/open",
-            Arguments = "-W \"/Applications/uniFLOW SmartClient.app\" --args \"--show-update-completed-notification\"",
+            Arguments = "\"/Applications/uniFLOW SmartClient.app\" --args \"--show-update-completed-notification\"",
         };
 
         var process = Process.Start(processStartInfo);
