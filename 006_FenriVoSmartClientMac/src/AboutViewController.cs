@@ -27,6 +27,7 @@ public class AboutViewController : NSViewController, View.IUnityContainerAccepto
 
   private IDiagnosticsService diagnosticsService;
   private IEmergencyModeService emergencyModeService;
+  private bool diagnosticsReceiveStopped;
 
   public AboutViewController(ObjCRuntime.NativeHandle handle) : base (handle)
   {
@@ -47,6 +48,12 @@ public class AboutViewController : NSViewController, View.IUnityContainerAccepto
       this.locationTextField.Editable = false;
       this.outletDiagnostic.Enabled = true;
 
+      if (this.diagnosticsReceiveStopped)
+      {
+        this.diagnosticsService.StartReceiveDiagnosticsConfiguration();
+        this.diagnosticsReceiveStopped = false;
+      }
+
       this.Localize();
     }
     catch (Exception exception)
@@ -60,8 +67,9 @@ public class AboutViewController : NSViewController, View.IUnityContainerAccepto
   public override void ViewDidDisappear()
   {
     // Pairs with StartReceiveDiagnosticsConfiguration at the end of ConnectModel; each appearance
-    // cycle that closes the window stops the receiver started when the model was connected.
+    // cycle that closes the window stops the receiver, and the next ViewDidAppear starts it again.
     this.diagnosticsService.StopReceiveDiagnosticsConfiguration();
+    this.diagnosticsReceiveStopped = true;
 
     base.ViewDidDisappear();
   }
