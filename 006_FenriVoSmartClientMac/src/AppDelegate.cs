@@ -167,7 +167,10 @@ namespace FenriVo.SmartClientMac {
                         try {
                             await registeredTask;
                         }
-                        catch (Exception exception) when (exception is not OperationCanceledException) {
+                        catch (OperationCanceledException) {
+                            // Cancellation is the normal way for a loop to end on shutdown.
+                        }
+                        catch (Exception exception) {
                             logger.Error(exception, $"Error while trying to complete task.");
                         }
                     }
