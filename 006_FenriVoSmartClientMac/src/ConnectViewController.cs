@@ -41,10 +41,6 @@ namespace FenriVo.SmartClientMac {
             viewModel = container.Resolve<IConnectUfoDialogViewModel>();
             logger = container.Resolve<ILogger>();
 
-            // Stored website data is removed so that a new connect flow never reuses an earlier
-            // sign-in session.
-            ClearCookies();
-
             viewModel.AuthorizeCommandStatus.ValueChanged += AuthorizeCommandStatus_ValueChanged;
 
             // The handlers are attached before LoadRequest so that the first navigation is already
@@ -59,8 +55,15 @@ namespace FenriVo.SmartClientMac {
                     builder => builder.SetOfflineAction(HandleIsOffline).SetFinishAction(BringWindowToFront),
                     logger
                 )
-                .HandleClose(this.View, HandleShouldClose, () => { }, logger)
-                .LoadRequest(new NSUrlRequest(new NSUrl(viewModel.AuthorizationRetrievalInformation.AuthorizationUrl!.Value.AbsoluteUri)));
+                .HandleClose(this.View, HandleShouldClose, () => { }, logger);
+
+            // Stored website data is removed so that a new connect flow never reuses an earlier
+            // sign-in session.
+            ClearCookies(() => webKitWebView.LoadRequest(new NSUrlRequest(new NSUrl(viewModel.AuthorizationRetrievalInformation.AuthorizationUrl!.Value.AbsoluteUri))));
+        }
+
+        private void ClearCookies(Action completion) {
+            WKWebsiteDataStore.DefaultDataStore.RemoveDataOfTypes(WKWebsiteDataStore.AllWebsiteDataTypes, NSDate.DistantPast, completion);
         }
 
         public override void ViewDidAppear() {

@@ -104,6 +104,13 @@ public class NSNotificationEventArgs(NSNotification notification) : EventArgs
   public NSNotification Notification { get; } = notification;
 }
 
+public class NSDate(DateTime value) : NSObject
+{
+  public static NSDate DistantPast { get; } = new(DateTime.MinValue);
+
+  internal DateTime Value { get; } = value;
+}
+
 public class NSError(string domain, nint code, string description) : NSObject
 {
   public string Domain { get; } = domain;

@@ -267,4 +267,14 @@ public class WKWebsiteDataStore : NSObject
 
     Host.Post(completionHandler);
   }
+
+  public void RemoveDataOfTypes(NSSet<NSString> dataTypes, NSDate modifiedSince, Action completionHandler)
+  {
+    foreach (Cookie cookie in Cookies.GetAllCookies().Where(cookie => cookie.TimeStamp >= modifiedSince.Value))
+    {
+      cookie.Expired = true;
+    }
+
+    Host.Post(completionHandler);
+  }
 }
