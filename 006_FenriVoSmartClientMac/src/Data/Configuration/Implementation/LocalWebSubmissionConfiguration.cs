@@ -106,9 +106,9 @@ namespace FenriVo.SmartClientMac.Data.Configuration.Implementation
             //Create Key
             var random = new SecureRandom(new CryptoApiRandomGenerator());
             var keyGen = new RsaKeyPairGenerator();
-            // The key size is 1024 bits, independent of AuthorizationKeyLength in the peer
+            // The key size is 2048 bits, independent of AuthorizationKeyLength in the peer
             // configuration.
-            keyGen.Init(new KeyGenerationParameters(random, 1024));
+            keyGen.Init(new KeyGenerationParameters(random, 2048));
             var pair = keyGen.GenerateKeyPair();
             // * Turn Public Key into string
             var sw = new System.IO.StringWriter();
