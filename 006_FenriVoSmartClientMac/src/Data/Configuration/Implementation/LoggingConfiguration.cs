@@ -27,7 +27,7 @@ namespace FenriVo.SmartClientMac.Data.Configuration.Implementation
         {
             get
             {
-                return Default.Name;
+                return Default?.Name;
             }
             set
             {

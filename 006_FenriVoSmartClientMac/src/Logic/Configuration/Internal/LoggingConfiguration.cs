@@ -24,7 +24,7 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
         [JsonProperty(nameof(Default), DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate)]
         private string SerializedDefault
         {
-            get => Default.Name;
+            get => Default?.Name;
             set => Default = value == null ? null : ParseLogLevel(value);
         }
 
