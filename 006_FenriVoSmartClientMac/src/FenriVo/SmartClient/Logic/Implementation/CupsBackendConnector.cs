@@ -101,18 +101,25 @@ namespace FenriVo.SmartClient.Logic.Implementation
 
         private void AcceptCallback(IAsyncResult result)
         {
-            Socket serverSocket = result.AsyncState as Socket;
-            using (Socket clientSocket = serverSocket.EndAccept(result))
+            try
             {
-                // The signal is sent before the request is handled, so the next client can be
-                // accepted while this one is still being served.
-                connectEvent.Set();
-                using (NetworkStream stream = new NetworkStream(clientSocket, true))
+                Socket serverSocket = result.AsyncState as Socket;
+                using (Socket clientSocket = serverSocket.EndAccept(result))
                 {
-                    string strRequest = ReadStream(stream);
-                    string strResponse = cupsRequestHandler.HandleRequest(strRequest);
-                    WriteResponse(stream, strResponse);
+                    // The signal is sent before the request is handled, so the next client can be
+                    // accepted while this one is still being served.
+                    connectEvent.Set();
+                    using (NetworkStream stream = new NetworkStream(clientSocket, true))
+                    {
+                        string strRequest = ReadStream(stream);
+                        string strResponse = cupsRequestHandler.HandleRequest(strRequest);
+                        WriteResponse(stream, strResponse);
+                    }
                 }
+            }
+            catch (Exception)
+            {
+                // A failed connection ends only that connection.
             }
         }
 
@@ -155,7 +162,7 @@ namespace FenriVo.SmartClient.Logic.Implementation
             try
             {
                 byte[] buffer = Encoding.UTF8.GetBytes(strResponse);
-                stream.Write(buffer, 0, strResponse.Length);
+                stream.Write(buffer, 0, buffer.Length);
                 stream.Flush();
             }
             catch
