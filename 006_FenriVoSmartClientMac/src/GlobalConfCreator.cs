@@ -213,7 +213,7 @@ namespace FenriVo.SmartClientMac
 		        memStream.Seek(0, SeekOrigin.Begin);
 		        // Exportable keeps the private key extractable. PersistKeySet keeps the key from
 		        // being removed when the certificate object is released.
-		        return new X509Certificate2(memStream.GetBuffer(), string.Empty, X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
+		        return new X509Certificate2(memStream.ToArray(), string.Empty, X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
 	        }
         }
     }
