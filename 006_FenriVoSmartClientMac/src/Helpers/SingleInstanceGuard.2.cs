@@ -45,7 +45,7 @@ public static class SingleInstanceGuard
             // treated as no match.
             return Process.GetProcessById(pid).MainModule?.ModuleName;
         }
-        catch (ArgumentException)
+        catch (Exception ex) when (ex is ArgumentException or InvalidOperationException or System.ComponentModel.Win32Exception)
         {
             return null;
         }

@@ -55,7 +55,7 @@ public static class SingleInstanceGuard
             // returned in that case, so the lock is taken over.
             return Process.GetProcessById(pid).MainModule?.ModuleName;
         }
-        catch (ArgumentException)
+        catch (Exception ex) when (ex is ArgumentException or InvalidOperationException or System.ComponentModel.Win32Exception)
         {
             return null;
         }
