@@ -59,14 +59,35 @@ public class LocationSelectionController : NSViewController, IUnityContainerAcce
         // Cancelled when the window closes either way, which ends a still pending token request.
         this.cancellationSource = new CancellationTokenSource();
 
-        (await this.webKitWebView
-            .InjectAuthenticationAsync(this.peerAuthorizationService, this.logger, this.cancellationSource.Token))
-            .AddDebugger(this.logger)
-            .AddConsoleLog(this.logger)
-            .HandleLocationSelection(this.SelectLocationAndClose, this.logger)
-            .HandleNavigation(this.View, builder => { builder.SetOfflineAction(this.HandleIsOffline); }, this.logger)
-            .HandleClose(this.View, this.HandleShouldClose, this.HandleWillClose, this.logger)
-            .LoadRequest(new NSUrlRequest(new NSUrl($"https://{this.peerConfiguration.UniFlowOnlineDomainName}/SmartClientPublicPages/#locations")));
+        var closeObserver = NSWindow.Notifications.ObserveWillClose((sender, args) =>
+        {
+            if (this.View.Window != null && args.Notification.Object == this.View.Window)
+            {
+                this.HandleWillClose();
+            }
+        });
+
+        try
+        {
+            (await this.webKitWebView
+                .InjectAuthenticationAsync(this.peerAuthorizationService, this.logger, this.cancellationSource.Token))
+                .AddDebugger(this.logger)
+                .AddConsoleLog(this.logger)
+                .HandleLocationSelection(this.SelectLocationAndClose, this.logger)
+                .HandleNavigation(this.View, builder => { builder.SetOfflineAction(this.HandleIsOffline); }, this.logger)
+                .HandleClose(this.View, this.HandleShouldClose, this.HandleWillClose, this.logger)
+                .LoadRequest(new NSUrlRequest(new NSUrl($"https://{this.peerConfiguration.UniFlowOnlineDomainName}/SmartClientPublicPages/#locations")));
+        }
+        catch (Exception ex)
+        {
+            this.logger.Error(ex, "Failed to prepare the location selection page");
+            this.HandleWillClose();
+            this.View.Window?.Close();
+        }
+        finally
+        {
+            closeObserver.Dispose();
+        }
     }
 
     public override void ViewDidAppear()

@@ -280,13 +280,27 @@ public class NSWindow : NSObject
     }
 
     this.isClosed = true;
-    this.Delegate?.WillClose(new NSNotification("NSWindowWillCloseNotification", this));
+    var notification = new NSNotification("NSWindowWillCloseNotification", this);
+    this.Delegate?.WillClose(notification);
+    Notifications.WillClose?.Invoke(this, new NSNotificationEventArgs(notification));
     if (this.isOpen)
     {
       this.isOpen = false;
       OpenWindows.Remove(this);
       Host.Print($"window closed {this.Identifier}");
       this.ContentViewController?.ViewDidDisappear();
+    }
+  }
+
+  /// <summary>Observers of every window's notifications; disposing the returned object ends the observation.</summary>
+  public static class Notifications
+  {
+    internal static EventHandler<NSNotificationEventArgs> WillClose;
+
+    public static NSObject ObserveWillClose(EventHandler<NSNotificationEventArgs> handler)
+    {
+      WillClose += handler;
+      return new NSObserver(() => WillClose -= handler);
     }
   }
 

@@ -104,6 +104,12 @@ public class NSNotificationEventArgs(NSNotification notification) : EventArgs
   public NSNotification Notification { get; } = notification;
 }
 
+/// <summary>An observation of notifications; disposing it removes the observer.</summary>
+public class NSObserver(Action remove) : NSObject
+{
+  protected override void Dispose(bool disposing) => remove();
+}
+
 public class NSDate(DateTime value) : NSObject
 {
   public static NSDate DistantPast { get; } = new(DateTime.MinValue);
