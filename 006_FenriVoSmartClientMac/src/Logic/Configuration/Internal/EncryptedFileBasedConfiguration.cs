@@ -27,8 +27,8 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
             // A missing file leaves the current values untouched.
             if (filePath.Exists)
             {
-                // If the decrypted content is not valid JSON, the file is read again as plain
-                // JSON. If that also fails, both errors are thrown together.
+                // If the content cannot be decrypted or is not valid JSON, the file is read again
+                // as plain JSON. If that also fails, both errors are thrown together.
                 try
                 {
                     using (Aes aesAlgorithm = CreateAesAlgorithm())
@@ -39,7 +39,7 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
                         ReadJson(encodeStreamReader);
                     }
                 }
-                catch (JsonException e1)
+                catch (Exception e1) when (e1 is JsonException || e1 is CryptographicException)
                 {
                     // Fallback to pre-encrypted configuration
                     try
@@ -67,7 +67,7 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
             }
 
             using (Aes aesAlgorithm = CreateAesAlgorithm())
-            using (var fileStream = filePath.OpenWrite())
+            using (var fileStream = filePath.Open(FileMode.Create, FileAccess.Write))
             using (var encodeStream = new CryptoStream(fileStream, aesAlgorithm.CreateEncryptor(aesAlgorithm.Key, aesAlgorithm.IV), CryptoStreamMode.Write))
             using (var encodeStreamWriter = new StreamWriter(encodeStream))
             {
