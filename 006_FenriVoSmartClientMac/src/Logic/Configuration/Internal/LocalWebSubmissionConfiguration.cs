@@ -103,7 +103,7 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 
             var secureRandom = new SecureRandom(new CryptoApiRandomGenerator());
             var keyPairGenerator = new RsaKeyPairGenerator();
-            keyPairGenerator.Init(new KeyGenerationParameters(secureRandom, 1024));
+            keyPairGenerator.Init(new KeyGenerationParameters(secureRandom, 2048));
             var keyPair = keyPairGenerator.GenerateKeyPair();
 
             TextWriter publicKeyWriter = new StringWriter();
