@@ -87,7 +87,10 @@ internal sealed class StatusBarMenu : IDisposable
     this.mainViewModel.IsUpdateAvailable.ValueChanged -= IsAutoUpdateAvailable_ValueChanged;
     this.mainViewModel.IsEmergencyMode.ValueChanged -= IsEmergencyMode_ValueChanged;
     // Task.Dispose throws if the task has not completed yet.
-    this.helpUriRetrievalTask?.Dispose();
+    if (this.helpUriRetrievalTask?.IsCompleted == true)
+    {
+      this.helpUriRetrievalTask.Dispose();
+    }
   }
 
   private void CreateSmartClientStatusBarMenu()
