@@ -40,9 +40,9 @@ public sealed class Printer
   [JsonProperty("IpAddress")]
   private string IpAddressInternal
   {
-    // Serializing with a null IpAddress throws, because of the null-forgiving dereference.
-    get => IpAddress!.Value.ToString();
+    // Serializing with a null IpAddress writes null.
+    get => IpAddress == null ? null! : IpAddress!.Value.ToString();
     // IPAddress.Parse throws on text that is not a valid address, so deserialization fails.
-    set => IpAddress = new FenriVo.SmartClient.Shared.Logic.Devices.DeviceIpAddress(IPAddress.Parse(value));
+    set => IpAddress = string.IsNullOrEmpty(value) ? null : new FenriVo.SmartClient.Shared.Logic.Devices.DeviceIpAddress(IPAddress.Parse(value));
   }
 }
