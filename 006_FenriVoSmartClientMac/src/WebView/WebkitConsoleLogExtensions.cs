@@ -57,7 +57,7 @@ public static class WebkitConsoleLogExtensions
         /// The handler names used in this script must match ConsoleLogMessageHandlerName and
         /// ConsoleErrorMessageHandlerName.
         /// </summary>
-        internal const string JsInstallLoggingErrorHandling = """var console = {log: function(msg){window.webkit.messageHandlers.consoleLog.postMessage(msg)},error: function(msg){window.webkit.messageHandlers.consoleError.postMessage(msg)},exception: function(msg){window.webkit.messageHandlers.consoleError.postMessage(msg)}};(function(){window.onerror = (errorMsg, url, line, column, error)   => { window.webkit.messageHandlers.consoleError.postMessage('errorMsg: ' + errorMsg + ' url: ' + url + ' line: ' + line + ' column: ' + column + ' error: ' + error); }})();""";
+        internal const string JsInstallLoggingErrorHandling = """var console = {log: function(msg){window.webkit.messageHandlers.consoleLog.postMessage(msg)},warn: function(msg){window.webkit.messageHandlers.consoleLog.postMessage(msg)},info: function(msg){window.webkit.messageHandlers.consoleLog.postMessage(msg)},debug: function(msg){window.webkit.messageHandlers.consoleLog.postMessage(msg)},error: function(msg){window.webkit.messageHandlers.consoleError.postMessage(msg)},exception: function(msg){window.webkit.messageHandlers.consoleError.postMessage(msg)}};(function(){window.onerror = (errorMsg, url, line, column, error)   => { window.webkit.messageHandlers.consoleError.postMessage('errorMsg: ' + errorMsg + ' url: ' + url + ' line: ' + line + ' column: ' + column + ' error: ' + error); }})();""";
         private readonly ILogger logger;
         private readonly LogLevel logLevel;
         private readonly string prefix;
