@@ -11,8 +11,7 @@ namespace FenriVo.Utility.Enum
 	public static class EnumExt
 	{
 		/// <summary>
-		/// Matches on the value converted to int, so an enum whose values don't fit an int fails
-		/// here.
+		/// Matches on the value converted to the enum's underlying type.
 		/// </summary>
 		public static FieldInfo GetFieldInfo<T>(T field)
 		{
@@ -20,7 +19,7 @@ namespace FenriVo.Utility.Enum
 
 			// With aliased values, the first declared field is returned; First throws if none
 			// matches.
-			return typeof(T).GetFieldInfos().First(fi => fi.GetRawConstantValue().Equals(Convert.ToInt32(field, CultureInfo.InvariantCulture)));
+			return typeof(T).GetFieldInfos().First(fi => fi.GetRawConstantValue().Equals(Convert.ChangeType(field, typeof(T).GetEnumUnderlyingType(), CultureInfo.InvariantCulture)));
 		}
 
 		/// <summary>
