@@ -61,7 +61,8 @@ namespace FenriVo.Ipp.Logic.Jobs.Internal
         {
             // Random.Next() yields a non-negative int, so ids range from 0 up to int.MaxValue - 1.
             // Uniqueness is not checked here.
-            JobId jobId = new JobId(RandomNumberGenerator.Next());
+            JobId jobId;
+            lock (RandomNumberGenerator) { jobId = new JobId(RandomNumberGenerator.Next()); }
             // A new job always starts Pending, with no document or document name. Its creation
             // time is in UTC and its processing and completion times are unset.
             var jobModel = new JobModel(jobId,
@@ -191,8 +192,8 @@ namespace FenriVo.Ipp.Logic.Jobs.Internal
                                              model.Document,
                                              model.DocumentName,
                                              model.TimeAtCreation,
-                                             state == DocumentState.Processing ? DateTime.UtcNow : model.TimeAtProcessing,
-                                             state == DocumentState.Completed ? DateTime.UtcNow : model.TimeAtCompleted);
+                                             state == JobState.Processing ? DateTime.UtcNow : model.TimeAtProcessing,
+                                             state == JobState.Completed ? DateTime.UtcNow : model.TimeAtCompleted);
             // As in UpdateDocument, a concurrent change to this job wins and this new model is
             // discarded.
             Jobs.TryUpdate(jobModel.Id, newModel, model);
