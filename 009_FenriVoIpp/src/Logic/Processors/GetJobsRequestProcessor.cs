@@ -120,9 +120,9 @@ namespace FenriVo.Ipp.Logic.Processors
 				Attribute.PrintColorMode(job.ColorMode),
 				Attribute.PrintScaling(job.Scaling),
 				Attribute.JobPrinterUri(new UriBuilder(job.PrinterUri.Value).ToIppUri().Uri),
-				Attribute.TimeAtCreation(DateTime.UtcNow - job.TimeAtCreation),
-				Attribute.TimeAtProcessing(job.TimeAtProcessing.HasValue ? DateTime.UtcNow - job.TimeAtProcessing.Value : default(TimeSpan?)),
-				Attribute.TimeAtCompleted(job.TimeAtCompleted.HasValue ? DateTime.UtcNow - job.TimeAtCompleted.Value : default(TimeSpan?)),
+				Attribute.TimeAtCreation(job.TimeAtCreation - printer.UpSince),
+				Attribute.TimeAtProcessing(job.TimeAtProcessing.HasValue ? job.TimeAtProcessing.Value - printer.UpSince : default(TimeSpan?)),
+				Attribute.TimeAtCompleted(job.TimeAtCompleted.HasValue ? job.TimeAtCompleted.Value - printer.UpSince : default(TimeSpan?)),
 				Attribute.JobPrinterUpTime(DateTime.UtcNow - printer.UpSince)
 			};
 
