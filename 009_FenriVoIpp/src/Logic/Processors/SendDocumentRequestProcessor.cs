@@ -82,6 +82,11 @@ namespace FenriVo.Ipp.Logic.Processors
                     return this.GetMinimalErrorResponse(StatusCode.ServerErrorMultipleDocumentsNotSupported, ippRequest);
                 }
 
+                if (!ippRequest.OperationAttributes().LastDocument() && !printer.MultipleDocumentsSupported)
+                {
+                    return this.GetMinimalErrorResponse(StatusCode.ClientErrorBadRequest, ippRequest);
+                }
+
                 job.AddDocument(ippRequest.OperationAttributes().DocumentName(), ippRequest.Document);
             }
 
