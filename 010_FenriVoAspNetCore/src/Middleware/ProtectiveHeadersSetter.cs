@@ -47,16 +47,20 @@ namespace FenriVo.AspNetCore.Middleware
         {
             Contract.Requires<ArgumentNullException>(context != null);
 
-            await next(context);
-
-            logger.LogDebug("Adding protective HTTP headers...");
-
             var response = context.Response;
-            // Add throws if a later component already set one of these headers.
-            response.Headers.Add("Cache-Control", "no-store");
-            response.Headers.Add("Strict-Transport-Security", StrictTransportSecurity.IncludeSubDomains(TimeSpan.FromDays(365)));
-            response.Headers.Add("X-XSS-Protection", "1;mode=block");
-            response.Headers.Add("X-Content-Type-Options", "nosniff");
+            response.OnStarting(() =>
+            {
+                logger.LogDebug("Adding protective HTTP headers...");
+
+                // Add throws if a later component already set one of these headers.
+                response.Headers.Add("Cache-Control", "no-store");
+                response.Headers.Add("Strict-Transport-Security", StrictTransportSecurity.IncludeSubDomains(TimeSpan.FromDays(365)));
+                response.Headers.Add("X-XSS-Protection", "1;mode=block");
+                response.Headers.Add("X-Content-Type-Options", "nosniff");
+                return Task.CompletedTask;
+            });
+
+            await next(context);
         }
     }
 }
