@@ -105,7 +105,14 @@ namespace FenriVo.AspNetCore.Middleware
                 // stream afterwards.
                 response.Body = buffer;
 
-                await next(context);
+                try
+                {
+                    await next(context);
+                }
+                finally
+                {
+                    response.Body = body;
+                }
 
                 buffer.Position = 0;
 
@@ -117,7 +124,7 @@ namespace FenriVo.AspNetCore.Middleware
 
                     // Rewind again because reading the log text moved the position to the end.
                     buffer.Position = 0;
-                    buffer.CopyTo(body);
+                    await buffer.CopyToAsync(body);
                     response.Body = body;
                 }
             }
@@ -156,13 +163,14 @@ namespace FenriVo.AspNetCore.Middleware
             else
             {
 
-                // Text bodies are read as a string and re-encoded as UTF-8, so bytes that are not
-                // valid UTF-8 change in the copy passed on.
-                using (var reader = new StreamReader(request.Body))
+                // Other bodies are read whole into memory and logged as UTF-8 text; the original
+                // bytes are passed on in a rewindable copy.
+                using (var buffer = new MemoryStream())
                 {
-                    var body = await reader.ReadToEndAsync();
-                    logger.LogDebug("Body\r\n" + body + "\r\n");
-                    request.Body = new MemoryStream(Encoding.UTF8.GetBytes(body));
+                    await request.Body.CopyToAsync(buffer);
+                    var bytes = buffer.ToArray();
+                    logger.LogDebug("Body\r\n" + Encoding.UTF8.GetString(bytes) + "\r\n");
+                    request.Body = new MemoryStream(bytes);
                 }
             }
         }
