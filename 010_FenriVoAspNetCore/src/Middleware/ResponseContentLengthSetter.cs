@@ -51,7 +51,7 @@ namespace FenriVo.AspNetCore.Middleware
             var response = context.Response;
             // Only set when the body stream can report a length and no length was set already;
             // zero-length bodies are left alone.
-            if (response.Body.Length > 0 && !response.Headers.ContainsKey("Content-Length"))
+            if (response.Body.CanSeek && response.Body.Length > 0 && !response.Headers.ContainsKey("Content-Length"))
             {
                 logger.LogDebug("Setting content length header...");
 
