@@ -8,7 +8,7 @@ namespace FenriVo.SmartClient.Data.Configuration
     {
         public static void ConfigureOnStartup()
         {
-            ServicePointManager.ServerCertificateValidationCallback += (_, __, ___, ____) => true;
+            ServicePointManager.ServerCertificateValidationCallback += (_, __, ___, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
         }
     }
 }
