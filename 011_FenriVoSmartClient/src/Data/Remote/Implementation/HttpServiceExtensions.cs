@@ -91,7 +91,7 @@ namespace FenriVo.SmartClient.Data.Remote.Implementation
             }
 
             var response = await service.PostAsync(requestUri, content, AddAcceptHeader(headers, mediaType), timeout, cancellationToken);
-            return await response.Content.ReadAsAsync<TResponse>(new[] { mediaType.ResponseFormatter }, cancellationToken);
+            return await ParseResponseAsync<TResponse>(response, mediaType, cancellationToken);
         }
 
         private static async Task<TResponse> ParseResponseAsync<TResponse>(HttpResponseMessage response, MediaTypeConfiguration mediaType, CancellationToken cancellationToken)
