@@ -78,7 +78,7 @@ namespace FenriVo.SmartClient.Data.Remote.Implementation
             return PerformAsync(client => client.PostAsync(Uri, formData, mediaTypeConfiguration.RequestFormatter, cancellationToken));
         }
 
-        public Task<TResponse> PostMultipartFormAsync(Dictionary<string, HttpContent> parts)
+        public async Task<TResponse> PostMultipartFormAsync(Dictionary<string, HttpContent> parts)
         {
             // The boundary holds the current tick count to make a clash with the part content
             // unlikely.
@@ -88,8 +88,17 @@ namespace FenriVo.SmartClient.Data.Remote.Implementation
                 // Every part gets the same file name "fn"; only the key tells the parts apart.
                 form.Add(part.Value, part.Key, "fn");
             }
+            // The form is buffered once so that each try sends a fresh content with the same bytes.
+            byte[] body = await form.ReadAsByteArrayAsync();
+            var contentType = form.Headers.ContentType;
+            form.Dispose();
             // This post does not pass the cancellation token, unlike the other requests.
-            return PerformAsync(client => client.PostAsync(Uri, form));
+            return await PerformAsync(client =>
+            {
+                var content = new ByteArrayContent(body);
+                content.Headers.ContentType = contentType;
+                return client.PostAsync(Uri, content);
+            });
         }
 
         public Task<TResponse> PostAsync<TRequest>(TRequest request)
