@@ -93,9 +93,9 @@ namespace FenriVo.SmartClient.Logic.Implementation
             {
                 var thisChunk = System.Math.Min(remaining, bufferSize);
                 remaining -= thisChunk;
-                // The packet is flagged final when nothing remains, so the printer learns where
+                // The packet for the last chunk is flagged final, so the printer learns where
                 // the data ends.
-                var packet = new Send((ushort)thisChunk, remaining == 0);
+                var packet = new Send((ushort)thisChunk, chunk == chunks - 1);
                 // Every Send packet for this document shares one block number; it is advanced
                 // once, after the loop.
                 packet.SetBlockNumber(blockNumber);
