@@ -122,7 +122,7 @@ namespace FenriVo.SmartClient.Logic.Implementation
                     case DeviceSelectionAction.SecurePrint:
                         // Secure print is stored as a selection with no printer.
                         lastSelectedPrinter = new SelectedPrinter(null);
-                        SetRememberedDeviceSelection(printer, timeToRememberChoice);
+                        SetRememberedDeviceSelection(null, timeToRememberChoice);
                         break;
                     case DeviceSelectionAction.Continue:
                         break;
