@@ -55,8 +55,7 @@ namespace FenriVo.SmartClient.Logic.Implementation.SubmissionHandlers.PrinterSpe
         }
 
         /// <summary>
-        /// Returns null on success and also on any unexpected error. Only the failure types handled
-        /// below produce a state.
+        /// Returns null on success. Unexpected errors are reported as the printer being unreachable.
         /// </summary>
         public async Task<DeviceSelectionState?> SubmitAsync(IJob job, IIppPrinter printer)
         {
@@ -68,7 +67,7 @@ namespace FenriVo.SmartClient.Logic.Implementation.SubmissionHandlers.PrinterSpe
             {
                 var printjob = await CreateZeroTrustPrintjobAsync(printer, job);
 
-                FileInfo cpcaFile;
+                FileInfo cpcaFile = null;
 
                 // When wrapping or upload fails, the server is told "Failed" before the exception
                 // is rethrown, so the created job does not stay pending. An exception from that
@@ -82,6 +81,10 @@ namespace FenriVo.SmartClient.Logic.Implementation.SubmissionHandlers.PrinterSpe
                 {
                     await NotifyPrintJobFileUploadStatusAsync(printjob, printer, SpoolFileUploadStatus.Failed);
                     throw;
+                }
+                finally
+                {
+                    cpcaFile?.Delete();
                 }
 
                 await NotifyPrintJobFileUploadStatusAsync(printjob, printer, SpoolFileUploadStatus.Completed);
@@ -107,6 +110,8 @@ namespace FenriVo.SmartClient.Logic.Implementation.SubmissionHandlers.PrinterSpe
             catch (Exception ex)
             {
                 logger.Error(ex, "Unexpected error submitting print job.");
+
+                return DeviceSelectionState.SelectedPrinterNotReachable;
             }
 
             return null;
@@ -126,10 +131,18 @@ namespace FenriVo.SmartClient.Logic.Implementation.SubmissionHandlers.PrinterSpe
             var tempFile = new TempFile();
             var jobInformation = job.CreateJobInformation();
 
-            using (var readStream = job.Document.File.OpenRead())
-            using (var writeStream = tempFile.Info.OpenWrite())
+            try
             {
-                await cpcaService.WrapAsync(jobInformation, readStream, writeStream);
+                using (var readStream = job.Document.File.OpenRead())
+                using (var writeStream = tempFile.Info.OpenWrite())
+                {
+                    await cpcaService.WrapAsync(jobInformation, readStream, writeStream);
+                }
+            }
+            catch
+            {
+                tempFile.Info.Delete();
+                throw;
             }
 
             return tempFile.Info;
