@@ -99,10 +99,12 @@ namespace FenriVo.SmartClient.Logic.Implementation
             // complete, so the caller never learns of either outcome.
             if (job.RequestingUser.Value.WithoutLanguage == Environment.UserName)
             {
-                // The queue is a plain Queue<IJob> with no locking, and the worker thread dequeues
-                // from it concurrently, so enqueue and dequeue are not synchronised with each
-                // other.
-                this.directPrintJobQueue.Enqueue(job);
+                // The queue is a plain Queue<IJob> and the worker thread dequeues from it
+                // concurrently, so every access takes a lock on the queue.
+                lock (this.directPrintJobQueue)
+                {
+                    this.directPrintJobQueue.Enqueue(job);
+                }
             }
             else
             {
@@ -125,16 +127,25 @@ namespace FenriVo.SmartClient.Logic.Implementation
                     {
                         try
                         {
+                            IJob nextJob = null;
+                            lock (this.directPrintJobQueue)
+                            {
+                                if (this.directPrintJobQueue.Count > 0)
+                                {
+                                    nextJob = this.directPrintJobQueue.Dequeue();
+                                }
+                            }
+
                             // An empty queue is polled every 100 ms, and currentDirectPrintJob is
                             // cleared so the dialog callbacks see no job.
-                            if (this.directPrintJobQueue.Count == 0)
+                            if (nextJob == null)
                             {
                                 this.currentDirectPrintJob = null;
                                 await Task.Delay(100, this.cancellation.Token);
                                 continue;
                             }
 
-                            this.currentDirectPrintJob = this.directPrintJobQueue.Dequeue();
+                            this.currentDirectPrintJob = nextJob;
                             // If the user or the location check fails, the dequeued job is
                             // dropped, not put back, and the loop goes on with the next job.
                             var hasUser = await this.EnsureHasUserAsync();
@@ -177,6 +188,10 @@ namespace FenriVo.SmartClient.Logic.Implementation
                     }
                 }
                 catch (ThreadInterruptedException)
+                {
+                    return;
+                }
+                catch (OperationCanceledException)
                 {
                     return;
                 }
@@ -224,7 +239,7 @@ namespace FenriVo.SmartClient.Logic.Implementation
                     }
                     else
                     {
-                        await this.DoSubmitUniversalOutputQueuePrintJobAsync(this.currentDirectPrintJob, this.universalOutputQueueIppConfiguration.Printers[0]);
+                        await this.DoSubmitUniversalOutputQueuePrintJobAsync(this.currentDirectPrintJob, this.universalOutputQueueIppConfiguration.Printers.First(p => p.Id != excludedPrinterId));
                     }
                 }
                 else
@@ -416,7 +431,7 @@ namespace FenriVo.SmartClient.Logic.Implementation
                         // A null last printer means Continue goes to secure print, and the next
                         // dialog has no preselection.
                         this.lastSelectedPrinter = null;
-                        this.SetRememberedPrinterSelection(printer, rememberPrinterTime);
+                        this.SetRememberedPrinterSelection(null, rememberPrinterTime);
                         await this.SubmitSecurePrintJobAsync(this.currentDirectPrintJob);
                         return;
 
