@@ -15,11 +15,18 @@ namespace FenriVo.SmartClient.Logic
         {
             get
             {
-                return CredentialsExpiration.ToFileTimeUtc();
+                try
+                {
+                    return CredentialsExpiration.ToFileTimeUtc();
+                }
+                catch (ArgumentOutOfRangeException)
+                {
+                    return 0;
+                }
             }
             set
             {
-                CredentialsExpiration = DateTime.FromFileTimeUtc(value);
+                CredentialsExpiration = value == 0 ? DateTime.MinValue : DateTime.FromFileTimeUtc(value);
             }
         }
 
