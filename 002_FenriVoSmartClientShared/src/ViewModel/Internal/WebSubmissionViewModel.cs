@@ -75,9 +75,10 @@ internal sealed class WebSubmissionViewModel : ViewModelBase, IWebSubmissionView
         }
         catch (Exception ex)
         {
-            // On an exception the checking flag is left true and the online flag keeps its
-            // previous value.
+            // An exception counts as the server being offline and ends the check.
             logger.Error(ex, $"Unexpected error in {nameof(WebSubmissionViewModel)}: {ex.Message} {ex.StackTrace}");
+            RemoteServerIsOnline.Value = false;
+            ClientIsCheckingOnlineStatus.Value = false;
         }
     }
     

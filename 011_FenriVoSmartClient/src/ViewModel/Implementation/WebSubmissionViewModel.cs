@@ -57,6 +57,8 @@ namespace FenriVo.SmartClient.ViewModel.Implementation
             catch(Exception exception)
             {
                 logger.Error("Unexpected error in WebSubmissionViewModel: " + exception.Message + " " + exception.StackTrace);
+                RemoteServerIsOnline.Value = false;
+                ClientIsCheckingOnlineStatus.Value = false;
             }
 }
 
