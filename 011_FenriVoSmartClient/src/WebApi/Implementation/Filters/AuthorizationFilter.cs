@@ -36,6 +36,7 @@ namespace FenriVo.SmartClient.WebApi.Implementation.Filters
         private readonly IPeerAuthorizationService peerAuthorizationService;
 
         private static readonly ConcurrentQueue<string> UsedNumbers = new ConcurrentQueue<string>();
+        private static readonly object UsedNumbersLock = new object();
         private static readonly AsymmetricKeyParameter PublicKey =
             PublicKeyFactory.CreateKey(Convert.FromBase64String(PublicKeyBase64));
 
@@ -92,8 +93,6 @@ namespace FenriVo.SmartClient.WebApi.Implementation.Filters
                 return;
             }
 
-            RememberUsedNumber(nonce);
-
             var textBytes = Encoding.ASCII.GetBytes(textData);
             var signatureBytes = Convert.FromBase64String(signature);
             var hashedTextBytes = GenerateHash(textBytes);
@@ -111,6 +110,26 @@ namespace FenriVo.SmartClient.WebApi.Implementation.Filters
             {
                 context.Result = CreateUnauthorizedResult("Invalid request 2.");
                 return;
+            }
+
+            if (!TryRememberUsedNumber(nonce))
+            {
+                context.Result = CreateUnauthorizedResult("Failed to validate request.");
+                return;
+            }
+        }
+
+        private static bool TryRememberUsedNumber(string nonce)
+        {
+            lock (UsedNumbersLock)
+            {
+                if (UsedNumbers.Contains(nonce))
+                {
+                    return false;
+                }
+
+                RememberUsedNumber(nonce);
+                return true;
             }
         }
 
