@@ -73,11 +73,11 @@ public abstract class ValueBase<T> : IValue<T>, INotifyPropertyChanged
         get { return Getter(); }
         set
         {
-            T value0 = Value;
+            T oldValue = Value;
             // Equal values are a no-op: no validation and no events. For reference types without
             // an Equals override, only the same instance counts as equal.
-            if ((value0 is null && value is null) ||
-                (value0 is not null && value0.Equals(value)))
+            if ((oldValue is null && value is null) ||
+                (oldValue is not null && oldValue.Equals(value)))
                 return;
 
             if (validator is not null)
@@ -94,7 +94,7 @@ public abstract class ValueBase<T> : IValue<T>, INotifyPropertyChanged
 
             NotifyPropertyChanged(nameof(Value));
             // The old value was read before Setter ran, so handlers receive both values.
-            NotifyValueChanged(value0, value);
+            NotifyValueChanged(oldValue, value);
         }
     }
 

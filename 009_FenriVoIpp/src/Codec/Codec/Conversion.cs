@@ -96,16 +96,16 @@ public static class Conversion
         {
             throw new ArgumentException("must be nine bytes", "value");
         }
-        int value2 = ToInt32(value.Slice(0, 4).AsReadOnly());
-        int value3 = ToInt32(value.Slice(4, 4).AsReadOnly());
+        int resolutionX = ToInt32(value.Slice(0, 4).AsReadOnly());
+        int resolutionY = ToInt32(value.Slice(4, 4).AsReadOnly());
         // Layout is X then Y as four bytes each, then a unit byte. For example, 00 00 01 2C, 00 00
         // 01 2C, 03 decodes as 300 by 300 dots per inch.
         switch (value[8])
         {
             case 3:
-                return new Resolution(value2, value3, ResolutionUnit.DotsPerInch);
+                return new Resolution(resolutionX, resolutionY, ResolutionUnit.DotsPerInch);
             case 4:
-                return new Resolution(value2, value3, ResolutionUnit.DotsPerCentimeter);
+                return new Resolution(resolutionX, resolutionY, ResolutionUnit.DotsPerCentimeter);
             default:
                 throw new ArgumentException("unit must be 3 or 4", "value");
         }
@@ -129,20 +129,20 @@ public static class Conversion
         }
         // Layout is a 2-byte language length, the language, a 2-byte text length, then the text.
         // For example, "en" with "hi" is 00 02 65 6E 00 02 68 69, eight bytes in all.
-        short num = ToInt16(value.Slice(0, 2).AsReadOnly());
+        short languageLength = ToInt16(value.Slice(0, 2).AsReadOnly());
         // Guarantees the second length field exists before it is read.
-        if (value.Count < 4 + num)
+        if (value.Count < 4 + languageLength)
         {
             throw new ArgumentException("invalid encoding", "value");
         }
-        string natural = ToString(value.Slice(2, num).AsReadOnly(), encoding);
-        short num2 = ToInt16(value.Slice(2 + num, 2).AsReadOnly());
+        string natural = ToString(value.Slice(2, languageLength).AsReadOnly(), encoding);
+        short textLength = ToInt16(value.Slice(2 + languageLength, 2).AsReadOnly());
         // Trailing or missing bytes after the text are both rejected.
-        if (value.Count != 4 + num + num2)
+        if (value.Count != 4 + languageLength + textLength)
         {
             throw new ArgumentException("invalid encoding", "value");
         }
-        string withoutLanguage = ToString(value.Slice(4 + num, num2).AsReadOnly(), encoding);
+        string withoutLanguage = ToString(value.Slice(4 + languageLength, textLength).AsReadOnly(), encoding);
         return new StringWithLanguage(natural, withoutLanguage);
     }
 

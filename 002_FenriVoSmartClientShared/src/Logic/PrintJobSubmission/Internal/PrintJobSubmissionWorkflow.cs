@@ -339,21 +339,21 @@ namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal
                 {
                     throw new ZeroTrustPrinterLockedException("Error during submission: Device reported 409 Conflict.", respEx);
                 }
-                catch (RemoteServerException ex3)
+                catch (RemoteServerException ex)
                 {
-                    throw new ZeroTrustSubmissionException("Error during submission: " + ex3.Message, ex3);
+                    throw new ZeroTrustSubmissionException("Error during submission: " + ex.Message, ex);
                 }
                 catch (HttpRequestException e)
                 {
                     logger.Error(e, "Error connecting to remote server:" + e.Message);
                 }
-                catch (OperationCanceledException ex5) when (ex5.InnerException is HttpRequestException innerEx)
+                catch (OperationCanceledException ex) when (ex.InnerException is HttpRequestException innerEx)
                 {
                     logger.Error(innerEx, "Error connecting to remote server:" + innerEx.Message);
                 }
-                catch (Exception ex6) when (ex6 is not OperationCanceledException)
+                catch (Exception ex) when (ex is not OperationCanceledException)
                 {
-                    throw new ZeroTrustSubmissionException("Unexpected error submitting print job: " + ex6.Message + ".", ex6);
+                    throw new ZeroTrustSubmissionException("Unexpected error submitting print job: " + ex.Message + ".", ex);
                 }
                 if (await deviceSelectionWindowService.ShowMessageWindowAsync(job, MessageWindowState.ZeroTrustServerNotReachable, cancellationToken) == MessageWindowAction.Cancel)
                 {
@@ -466,13 +466,13 @@ namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal
             {
                 throw new MailboxSubmissionException("Error during submission: " + ex.Message, ex);
             }
-            catch (HttpRequestException ex2)
+            catch (HttpRequestException ex)
             {
-                throw new MailboxSubmissionException("Error connecting to remote server:" + ex2.Message, ex2);
+                throw new MailboxSubmissionException("Error connecting to remote server:" + ex.Message, ex);
             }
-            catch (Exception ex3) when (ex3 is not MailboxSubmissionException && !(ex3 is OperationCanceledException))
+            catch (Exception ex) when (ex is not MailboxSubmissionException && !(ex is OperationCanceledException))
             {
-                throw new MailboxSubmissionException("Unexpected error submitting print job.", ex3);
+                throw new MailboxSubmissionException("Unexpected error submitting print job.", ex);
             }
         }
 
@@ -487,13 +487,13 @@ namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal
             {
                 throw new IppSubmissionUnsupportedFinishingOptionsException("The IPP finishing options are unsupported by the selected printer.", ex);
             }
-            catch (RemoteServerException ex2)
+            catch (RemoteServerException ex)
             {
-                throw new IppSubmissionException($"Error during print job submission: {ex2.Message}, HTTP Status Code: {ex2.Response.StatusCode}.", ex2);
+                throw new IppSubmissionException($"Error during print job submission: {ex.Message}, HTTP Status Code: {ex.Response.StatusCode}.", ex);
             }
-            catch (Exception ex3) when (ex3 is not IppSubmissionException && !(ex3 is OperationCanceledException))
+            catch (Exception ex) when (ex is not IppSubmissionException && !(ex is OperationCanceledException))
             {
-                throw new IppSubmissionException("Error during print job submission: " + ex3.Message + ".", ex3);
+                throw new IppSubmissionException("Error during print job submission: " + ex.Message + ".", ex);
             }
         }
     }
