@@ -1,6 +1,6 @@
 /*
  * Stand-in for the native print-system library "SmartClientPrint" that
- * 002_FenriVoSmartClientShared P/Invokes (PrintSystem, Printers, Printer, PrintJobs, PrintJob,
+ * FenriVo.SmartClient.Shared P/Invokes (PrintSystem, Printers, Printer, PrintJobs, PrintJob,
  * PrintJobManager.SpoolFile_Analyze, Infrastructure/Native/Wrapper). Written over libcups:
  * printers are CUPS destinations, jobs are CUPS jobs, pause/resume/release/remove are the IPP
  * operations. Strings cross the boundary as UTF-16 (CharSet.Unicode); every string returned is

@@ -73,7 +73,7 @@ public sealed class AccountingUploadTests : IDisposable
     }
   }
 
-  // The app's own ISystemConfiguration (006), with its local folder in a temporary folder.
+  // The app's own ISystemConfiguration (FenriVo.SmartClientMac), with its local folder in a temporary folder.
   internal static ISystemConfiguration SystemConfiguration(DirectoryInfo local) =>
     (ISystemConfiguration)Activator.CreateInstance(
       typeof(AppDelegate).Assembly.GetType("FenriVo.SmartClientMac.Logic.Configuration.Internal.SystemConfiguration", true),

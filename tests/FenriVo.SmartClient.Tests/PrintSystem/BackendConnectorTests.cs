@@ -17,8 +17,8 @@ using RealPrintSystem = FenriVo.SmartClient.Shared.Logic.PrinterMonitoring.Inter
 namespace FenriVo.SmartClient.Tests.PrintSystem;
 
 // A job printed to SmartClientQueue (stubs/setup) goes through CUPS and its backend stubs/cups/mom to
-// the app's socket, served by 006's connector and request handler joined as the app joins them, with
-// 002's PrintJobManager and PrintSystem over the print library; the queue counts as secure print.
+// the app's socket, served by FenriVo.SmartClientMac's connector and request handler joined as the app joins them, with
+// FenriVo.SmartClient.Shared's PrintJobManager and PrintSystem over the print library; the queue counts as secure print.
 public sealed class BackendConnectorTests(ITestOutputHelper output)
 {
   private const string Queue = "SmartClientQueue";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace FenriVo.SmartClient.Tests.Shared;
 
-// Bodies as 002's HTTP layer writes and reads them: the formatters of MediaTypeConfigurations.
+// Bodies as FenriVo.SmartClient.Shared's HTTP layer writes and reads them: the formatters of MediaTypeConfigurations.
 public sealed class WireFormatTests
 {
   private static readonly Guid Id = Guid.Parse("6f1c2a55-0d4e-4b8a-9e3f-2a7b1c9d8e01");
