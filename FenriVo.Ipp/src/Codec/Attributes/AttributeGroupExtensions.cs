@@ -262,8 +262,7 @@ public static class AttributeGroupExtensions
 
     public static bool MyJobs(this IReadOnlyAttributeGroup? attributes)
     {
-        // The name is built on each call instead of taken from a static AttributeName member.
-        var attribute = attributes.FindAttribute (new AttributeName ("my-jobs"));
+        var attribute = attributes.FindAttribute (AttributeName.MyJobs);
 
         return attribute?.GetValues<MyJobs>().First().Value ?? false;
     }
@@ -393,11 +392,11 @@ public static class AttributeGroupExtensions
         {
             case null:
                 return null;
-            case RequestingUserName requestingUserNameValue:
+            case NameWithoutLanguageValue nameWithoutLanguage:
                 return new Values.NameWithLanguageValue (
-                    new StringWithLanguageValue (naturalLanguage?.Value ?? "en-us", requestingUserNameValue.Value));
-            case Values.NameWithLanguageValue requestingUserNameWithLanguageValue:
-                return requestingUserNameWithLanguageValue;
+                    new StringWithLanguageValue (naturalLanguage?.Value ?? "en-us", nameWithoutLanguage.Value));
+            case Values.NameWithLanguageValue nameWithLanguage:
+                return nameWithLanguage;
             default:
                 throw new NotSupportedException();
         }

@@ -33,8 +33,8 @@ public static class Conversion
         }
         return value[0] switch
         {
-            0 => false, 
-            1 => true, 
+            BooleanFalseValue => false, 
+            BooleanTrueValue => true, 
             _ => throw new ArgumentException("must be 0 or 1", "value"), 
         };
     }
@@ -82,7 +82,7 @@ public static class Conversion
         // byte, and offset hours and minutes. Only 43 counts as positive, and any other sign byte
         // is taken as negative. A tenths value above 9 becomes more than 999 ms, which the
         // constructor rejects.
-        return new DateTimeOffset(ToInt16(value.Slice(0, 2).AsReadOnly()), value[2], value[3], value[4], value[5], value[6], (int)value[7] * 100, new TimeSpan(((value[8] == 43) ? 1 : (-1)) * value[9], ((value[8] == 43) ? 1 : (-1)) * value[10], 0));
+        return new DateTimeOffset(ToInt16(value.Slice(0, 2).AsReadOnly()), value[2], value[3], value[4], value[5], value[6], (int)value[7] * 100, new TimeSpan(((value[8] == DateTimePositiveOffsetValue) ? 1 : (-1)) * value[9], ((value[8] == DateTimePositiveOffsetValue) ? 1 : (-1)) * value[10], 0));
     }
 
     public static string ToString(ReadOnlyCollection<byte> value, Encoding encoding)
@@ -102,9 +102,9 @@ public static class Conversion
         // 01 2C, 03 decodes as 300 by 300 dots per inch.
         switch (value[8])
         {
-            case 3:
+            case ResolutionDotsPerInchValue:
                 return new Resolution(resolutionX, resolutionY, ResolutionUnit.DotsPerInch);
-            case 4:
+            case ResolutionDotsPerCentimeterValue:
                 return new Resolution(resolutionX, resolutionY, ResolutionUnit.DotsPerCentimeter);
             default:
                 throw new ArgumentException("unit must be 3 or 4", "value");
@@ -148,7 +148,7 @@ public static class Conversion
 
     public static ReadOnlyCollection<byte> ToMemory(bool value)
     {
-        return new ReadOnlyCollection<byte>((!value) ? new byte[1] : new byte[1] { 1 });
+        return new ReadOnlyCollection<byte>(new byte[1] { value ? BooleanTrueValue : BooleanFalseValue });
     }
 
     /// <summary>
@@ -179,20 +179,20 @@ public static class Conversion
 
     public static ReadOnlyCollection<byte> ToMemory(DateTimeOffset value)
     {
-        ReadOnlyCollection<byte> readOnlyCollection = ToMemory((short)value.Year);
+        ReadOnlyCollection<byte> yearBytes = ToMemory((short)value.Year);
         // Milliseconds are truncated to tenths, so 750 ms is written as 7. The offset sign byte is
         // 43 when Offset.Hours is zero or above, otherwise 45.
         return new byte[11]
         {
-            readOnlyCollection[0],
-            readOnlyCollection[1],
+            yearBytes[0],
+            yearBytes[1],
             (byte)value.Month,
             (byte)value.Day,
             (byte)value.Hour,
             (byte)value.Minute,
             (byte)value.Second,
             (byte)(value.Millisecond / 100),
-            (byte)((value.Offset.Hours >= 0) ? 43 : 45),
+            (value.Offset.Hours >= 0) ? DateTimePositiveOffsetValue : DateTimeNegativeOffsetValue,
             (byte)Math.Abs(value.Offset.Hours),
             (byte)Math.Abs(value.Offset.Minutes)
         }.AsReadOnly();
@@ -225,16 +225,16 @@ public static class Conversion
     public static ReadOnlyCollection<byte> ToMemory(StringWithLanguage value, Encoding encoding)
     {
         using var ms = new System.IO.MemoryStream();
-        var bytes = ToMemory(value.Natural, encoding)
+        var languageBytes = ToMemory(value.Natural, encoding)
             .ToArray();
-        var bytes2 = ToMemory(value.WithoutLanguage, encoding)
+        var textBytes = ToMemory(value.WithoutLanguage, encoding)
             .ToArray();
         // Each length prefix counts encoded bytes, not characters, so multibyte text is sized
         // correctly. The order must mirror ToStringWithLanguage: language first, then text.
-        ms.Write(ToMemory((short) bytes.Length).ToArray());
-        ms.Write(bytes);
-        ms.Write(ToMemory((short) bytes2.Length).ToArray());
-        ms.Write(bytes2);
+        ms.Write(ToMemory((short) languageBytes.Length).ToArray());
+        ms.Write(languageBytes);
+        ms.Write(ToMemory((short) textBytes.Length).ToArray());
+        ms.Write(textBytes);
         return ms
             .ToArray()
             .AsReadOnly();

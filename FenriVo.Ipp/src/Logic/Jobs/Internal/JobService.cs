@@ -72,8 +72,8 @@ namespace FenriVo.Ipp.Logic.Jobs.Internal
         public IJob ReadById(JobId id)
         {
             // A direct lookup by key; unknown ids give null and no wrapper is built.
-            var everyJobModel = repository.ReadById(id);
-            return everyJobModel == null ? null : new Job(everyJobModel, repository, submissionService);
+            var jobModel = repository.ReadById(id);
+            return jobModel == null ? null : new Job(jobModel, repository, submissionService);
         }
 
         /// <summary>
