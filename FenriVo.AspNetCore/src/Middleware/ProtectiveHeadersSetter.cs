@@ -53,10 +53,10 @@ namespace FenriVo.AspNetCore.Middleware
                 logger.LogDebug("Adding protective HTTP headers...");
 
                 // Add throws if a later component already set one of these headers.
-                response.Headers.Add("Cache-Control", "no-store");
+                response.Headers.Add("Cache-Control", CacheControl.NoStore);
                 response.Headers.Add("Strict-Transport-Security", StrictTransportSecurity.IncludeSubDomains(TimeSpan.FromDays(365)));
-                response.Headers.Add("X-XSS-Protection", "1;mode=block");
-                response.Headers.Add("X-Content-Type-Options", "nosniff");
+                response.Headers.Add("X-XSS-Protection", XssProtection.Block);
+                response.Headers.Add("X-Content-Type-Options", ContentTypeOptions.NoSniff);
                 return Task.CompletedTask;
             });
 

@@ -71,7 +71,7 @@ namespace FenriVo.AspNetCore.Middleware
                 {
                     byte b = bytes[i + j];
                     hexBuffer.Append(string.Format("{0:X2} ", b));
-                    asciiBuffer.Append((char) (char.IsControl((char) b) ? '.' : (char) b));
+                    asciiBuffer.Append(char.IsControl((char) b) ? '.' : (char) b);
                 }
 
                 // Pads a short final row to 48 characters (16 × 3) so the character column stays

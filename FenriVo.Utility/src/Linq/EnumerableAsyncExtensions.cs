@@ -97,12 +97,11 @@ public static class EnumerableAsyncExtensions
         first.ThrowIfNull();
         second.ThrowIfNull();
 
-        var f = first;
         // The second task is awaited before the union is built, so its fault surfaces here.
         var s = await second;
 
         // Union drops duplicates from both inputs and keeps first-seen order.
-        return f.Union(s);
+        return first.Union(s);
     }
 
     public static async Task<IEnumerable<TSource>> UnionAsync<TSource>(
