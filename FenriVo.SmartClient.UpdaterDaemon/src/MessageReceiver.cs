@@ -42,11 +42,11 @@ internal sealed class MessageReceiver(Logger logger, CancellationToken cancellat
 
     private static string? GetFileSha256Hash()
     {
-        FileInfo changesInfo = new("/Volumes/SmartClientMac/SmartClientForMac.pkg");
+        FileInfo packageFile = new("/Volumes/SmartClientMac/SmartClientForMac.pkg");
 
-        if (!changesInfo.Exists) return null;
+        if (!packageFile.Exists) return null;
 
-        using FileStream inputStream = changesInfo.OpenRead();
+        using FileStream inputStream = packageFile.OpenRead();
         using SHA256 sha256 = SHA256.Create();
 
         return Convert.ToBase64String(sha256.ComputeHash(inputStream));

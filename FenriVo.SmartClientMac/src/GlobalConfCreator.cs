@@ -120,7 +120,7 @@ namespace FenriVo.SmartClientMac
 			container.Resolve<IPeerConfigurationUpdater>().Update(
 				authorizationKeyLength: default,
 				manualAuthorization: default,
-				credentialsRenewalPeriod: (uint)(credentialsRenewalPeriod.HasValue() ? uint.Parse(credentialsRenewalPeriod.Value()) : 28 * 24 * 60), // 28 days is the value we use at UniFlow Online,
+				credentialsRenewalPeriod: credentialsRenewalPeriod.HasValue() ? uint.Parse(credentialsRenewalPeriod.Value()) : 28 * 24 * 60, // 28 days is the value we use at UniFlow Online,
 				uniFlowOnlineDomainName: uniFlowOnlineDomainName.Value()
 			);
 

@@ -65,11 +65,11 @@ public static class MainClass
             MainClass.ConfigurationFileEncryptionInformation =
                 Logic.Configuration.Internal.ConfigurationFileEncryptionInformation.TryGetOrCreate(MainClass.Logging.Logger);
 
-            var (runMode, startBehaviorNotOfferLogon) = DetermineRunModeAndStartBehavior(runBehavior.IsAutoLaunched);
+            var (runMode, shouldStart) = DetermineRunModeAndStartBehavior(runBehavior.IsAutoLaunched);
 
             // False only for an auto launch that must not offer logon, or for autologon without a
             // registered peer.
-            if (!startBehaviorNotOfferLogon)
+            if (!shouldStart)
             {
                 Environment.Exit(1);
                 return;
@@ -93,9 +93,9 @@ public static class MainClass
     /// Uses its own short lived container that holds only what this choice needs. Manual starts and
     /// run modes other than Normal and Kiosk always start.
     /// </summary>
-    private static (RunMode RunMode, bool StartBehaviorNotOfferLogon) DetermineRunModeAndStartBehavior(bool isAutoLaunched)
+    private static (RunMode RunMode, bool ShouldStart) DetermineRunModeAndStartBehavior(bool isAutoLaunched)
     {
-        var startBehaviorNotOfferLogon = true;
+        var shouldStart = true;
 
         var unityContainer = new Unity.UnityContainer();
         unityContainer.RegisterConfigurationDataForRunModeDetermination();
@@ -119,22 +119,22 @@ public static class MainClass
                                 unityContainer.Resolve<IRegistrationConfiguration>();
 
                             // We do not want to enable the printer after autologon failed, this is only done by the LogonController on interactive logon in this case
-                            startBehaviorNotOfferLogon = !registrationConfiguration.PeerId.Equals(Guid.Empty);
+                            shouldStart = !registrationConfiguration.PeerId.Equals(Guid.Empty);
                             break;
 
                         case StartOption.Manual:
 
-                            startBehaviorNotOfferLogon = false;
+                            shouldStart = false;
                             break;
 
                         default:
-                            startBehaviorNotOfferLogon = true;
+                            shouldStart = true;
                             break;
                     }
                     break;
             }
         }
 
-        return (globalConfiguration.RunMode, startBehaviorNotOfferLogon);
+        return (globalConfiguration.RunMode, shouldStart);
     }
 }

@@ -81,9 +81,9 @@ public sealed class InterProcessLogging : IAsyncDisposable
 
         // Only log requests that carry parameters are written. Any other request gets an error
         // response naming its action.
-        if (request is Request<LogParameters, Response> { Parameters: not null } requestParameters)
+        if (request is Request<LogParameters, Response> { Parameters: not null } logRequest)
         {
-            var logParameters = requestParameters.Parameters;
+            var logParameters = logRequest.Parameters;
             // Source and date come from the sender and are logged as given, separate from this
             // logger's own timestamp.
             this.logger.Log(MapLevel(logParameters.Level), $"From {logParameters.Source} at {logParameters.Date}: {logParameters.Message}");

@@ -19,8 +19,8 @@ public static class Localization
     /// </summary>
     public static void Apply()
     {
-        var currentCulture = NSLocale.PreferredLanguages;
-        var culture = FenriVo.SmartClient.Shared.Resources.GetBestFitCulture(currentCulture);
+        var preferredLanguages = NSLocale.PreferredLanguages;
+        var culture = FenriVo.SmartClient.Shared.Resources.GetBestFitCulture(preferredLanguages);
         culture.Apply<FenriVo.SmartClient.Shared.Resources>();
     }
         

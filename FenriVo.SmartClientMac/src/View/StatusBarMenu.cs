@@ -80,11 +80,11 @@ internal sealed class StatusBarMenu : IDisposable
   {
     // Unsubscribes every handler added in CreateSmartClientStatusBarMenu so the view model no
     // longer holds this instance.
-    this.mainViewModel.RegistrationStatus.ValueChanged -= IsRegistered_ValueChanged;
+    this.mainViewModel.RegistrationStatus.ValueChanged -= RegistrationStatus_ValueChanged;
 #pragma warning disable CA1416
     this.mainViewModel.HasAccessToken.PropertyChanged -= HasAccessToken_PropertyChanged;
 #pragma warning restore CA1416
-    this.mainViewModel.IsUpdateAvailable.ValueChanged -= IsAutoUpdateAvailable_ValueChanged;
+    this.mainViewModel.IsUpdateAvailable.ValueChanged -= IsUpdateAvailable_ValueChanged;
     this.mainViewModel.IsEmergencyMode.ValueChanged -= IsEmergencyMode_ValueChanged;
     // Task.Dispose throws if the task has not completed yet.
     if (this.helpUriRetrievalTask?.IsCompleted == true)
@@ -96,8 +96,8 @@ internal sealed class StatusBarMenu : IDisposable
   private void CreateSmartClientStatusBarMenu()
   {
     this.statusBar = NSStatusBar.SystemStatusBar;
-    this.mainViewModel.RegistrationStatus.ValueChanged += IsRegistered_ValueChanged;
-    this.mainViewModel.IsUpdateAvailable.ValueChanged += IsAutoUpdateAvailable_ValueChanged;
+    this.mainViewModel.RegistrationStatus.ValueChanged += RegistrationStatus_ValueChanged;
+    this.mainViewModel.IsUpdateAvailable.ValueChanged += IsUpdateAvailable_ValueChanged;
     this.mainViewModel.IsEmergencyMode.ValueChanged += IsEmergencyMode_ValueChanged;
 
     this.statusBarItem = this.statusBar.CreateStatusItem(NSStatusItemLength.Variable);
@@ -157,7 +157,7 @@ internal sealed class StatusBarMenu : IDisposable
     });
   }
 
-  private void IsRegistered_ValueChanged(object? sender, FenriVo.ViewModel.ComponentModel.ValueChangedEventArgs<RegistrationStatus> e)
+  private void RegistrationStatus_ValueChanged(object? sender, FenriVo.ViewModel.ComponentModel.ValueChangedEventArgs<RegistrationStatus> e)
   {
     this.appDelegate.InvokeOnMainThread(() =>
     {
@@ -165,7 +165,7 @@ internal sealed class StatusBarMenu : IDisposable
     });
   }
 
-  private void IsAutoUpdateAvailable_ValueChanged(object? sender, FenriVo.ViewModel.ComponentModel.ValueChangedEventArgs<bool> e)
+  private void IsUpdateAvailable_ValueChanged(object? sender, FenriVo.ViewModel.ComponentModel.ValueChangedEventArgs<bool> e)
   {
     this.appDelegate.InvokeOnMainThread(() =>
     {

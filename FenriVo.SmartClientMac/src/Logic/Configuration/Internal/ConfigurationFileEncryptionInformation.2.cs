@@ -34,7 +34,7 @@ public class ConfigurationFileEncryptionInformation
 		aesAlg.Key.CopyTo(bundledKeychainValue, 0);
 		aesAlg.IV.CopyTo(bundledKeychainValue, aesAlg.Key.Length);
 
-		var config = new SecRecord(SecKind.InternetPassword)
+		var keychainRecord = new SecRecord(SecKind.InternetPassword)
 		{
 			Accessible = SecAccessible.AlwaysThisDeviceOnly,
 			KeySizeInBits = 384,
@@ -50,7 +50,7 @@ public class ConfigurationFileEncryptionInformation
 		{
 			// The status returned by Add is only logged; if the add fails, the following TryGet
 			// returns null.
-			var status = SecKeyChain.Add(config);
+			var status = SecKeyChain.Add(keychainRecord);
 			logger.Debug($"Writing SecKeyChain record resulted in status code: {status}");
 		}
 		catch (Exception exception)
@@ -73,11 +73,11 @@ public class ConfigurationFileEncryptionInformation
 			Server = "com.nt-ware.SmartClient",
 		};
 
-		SecRecord? rec;
+		SecRecord? record;
 
 		try
 		{
-			rec = SecKeyChain.QueryAsRecord(query, out var status);
+			record = SecKeyChain.QueryAsRecord(query, out var status);
 			logger.Debug($"Reading SecKeyChain record resulted in status code: {status}");
 		}
 		catch (Exception exception)
@@ -88,9 +88,9 @@ public class ConfigurationFileEncryptionInformation
 
 		// Only a value of exactly 48 bytes is accepted; any other length is treated as no key and
 		// returns null.
-		if (rec is not null && rec.ValueData.Length == 48)
+		if (record is not null && record.ValueData.Length == 48)
 		{
-			NSData nsData = rec.ValueData;
+			NSData nsData = record.ValueData;
 			byte[] bundle = new byte[48];
 			Marshal.Copy(nsData.Bytes, bundle, 0, bundle.Length);
 

@@ -33,10 +33,10 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
                 {
                     using (Aes aesAlgorithm = CreateAesAlgorithm())
                     using (var fileStream = filePath.OpenRead())
-                    using (var encodeStream = new CryptoStream(fileStream, aesAlgorithm.CreateDecryptor(aesAlgorithm.Key, aesAlgorithm.IV), CryptoStreamMode.Read))
-                    using (var encodeStreamReader = new StreamReader(encodeStream))
+                    using (var decryptingStream = new CryptoStream(fileStream, aesAlgorithm.CreateDecryptor(aesAlgorithm.Key, aesAlgorithm.IV), CryptoStreamMode.Read))
+                    using (var decryptedReader = new StreamReader(decryptingStream))
                     {
-                        ReadJson(encodeStreamReader);
+                        ReadJson(decryptedReader);
                     }
                 }
                 catch (Exception e1) when (e1 is JsonException || e1 is CryptographicException)
@@ -68,10 +68,10 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 
             using (Aes aesAlgorithm = CreateAesAlgorithm())
             using (var fileStream = filePath.Open(FileMode.Create, FileAccess.Write))
-            using (var encodeStream = new CryptoStream(fileStream, aesAlgorithm.CreateEncryptor(aesAlgorithm.Key, aesAlgorithm.IV), CryptoStreamMode.Write))
-            using (var encodeStreamWriter = new StreamWriter(encodeStream))
+            using (var encryptingStream = new CryptoStream(fileStream, aesAlgorithm.CreateEncryptor(aesAlgorithm.Key, aesAlgorithm.IV), CryptoStreamMode.Write))
+            using (var writer = new StreamWriter(encryptingStream))
             {
-                WriteJson(encodeStreamWriter);
+                WriteJson(writer);
             }
         }
 

@@ -63,9 +63,7 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
             {
                 // The time is recomputed on every read as UTC now plus the period. With the
                 // default of 40320 minutes, that is 28 days from the moment of the call.
-                var now = DateTime.UtcNow;
-                now = now.AddMinutes(CredentialsRenewalPeriod);
-                return now;
+                return DateTime.UtcNow.AddMinutes(CredentialsRenewalPeriod);
             }
         }
 

@@ -37,17 +37,17 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 		/// </summary>
 		public override object ReadJson(JsonReader reader, System.Type objectType, object existingValue, JsonSerializer serializer)
 		{
-			var obj = JObject.Load(reader);
+			var jsonObject = JObject.Load(reader);
 
 			return new RSAParameters {
-				D        = ReadParameter(obj, serializer, ParameterNameD),
-				DP       = ReadParameter(obj, serializer, ParameterNameDP),
-				DQ       = ReadParameter(obj, serializer, ParameterNameDQ),
-				Exponent = ReadParameter(obj, serializer, ParameterNameExponent),
-				InverseQ = ReadParameter(obj, serializer, ParameterNameInverseQ),
-				Modulus  = ReadParameter(obj, serializer, ParameterNameModulus),
-				P        = ReadParameter(obj, serializer, ParameterNameP),
-				Q        = ReadParameter(obj, serializer, ParameterNameQ)
+				D        = ReadParameter(jsonObject, serializer, ParameterNameD),
+				DP       = ReadParameter(jsonObject, serializer, ParameterNameDP),
+				DQ       = ReadParameter(jsonObject, serializer, ParameterNameDQ),
+				Exponent = ReadParameter(jsonObject, serializer, ParameterNameExponent),
+				InverseQ = ReadParameter(jsonObject, serializer, ParameterNameInverseQ),
+				Modulus  = ReadParameter(jsonObject, serializer, ParameterNameModulus),
+				P        = ReadParameter(jsonObject, serializer, ParameterNameP),
+				Q        = ReadParameter(jsonObject, serializer, ParameterNameQ)
 			};
 		}
 
@@ -73,9 +73,9 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 		/// <summary>
 		/// Returns null rather than throwing when the property is absent.
 		/// </summary>
-		private static byte[] ReadParameter(JObject obj, JsonSerializer serializer, string name)
+		private static byte[] ReadParameter(JObject jsonObject, JsonSerializer serializer, string name)
 		{
-			var value = obj.GetValue(name);
+			var value = jsonObject.GetValue(name);
 			if (value == null) {
 				return null;
 			}

@@ -1,7 +1,6 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
 using Newtonsoft.Json;
-using PublicKeyX509Certificate2 = System.Security.Cryptography.X509Certificates.X509Certificate2;
 
 namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 {
@@ -16,7 +15,7 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 		}
 
 		public override bool CanConvert(Type objectType)
-			=> typeof(PublicKeyX509Certificate2).Equals(objectType);
+			=> typeof(X509Certificate2).Equals(objectType);
 
 		/// <summary>
 		/// Exportable lets the loaded certificate be exported again by WriteJson on the next save.
@@ -24,13 +23,13 @@ namespace FenriVo.SmartClientMac.Logic.Configuration.Internal
 		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 		{
 			var bytes = serializer.Deserialize<byte[]>(reader);
-			return new PublicKeyX509Certificate2(bytes, string.Empty, X509KeyStorageFlags.Exportable);
+			return new X509Certificate2(bytes, string.Empty, X509KeyStorageFlags.Exportable);
 		}
 
 		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
 		{
-			var x509Certificate2 = (PublicKeyX509Certificate2) value;
-			serializer.Serialize(writer, x509Certificate2.Export(X509ContentType.Pfx, string.Empty));
+			var certificate = (X509Certificate2) value;
+			serializer.Serialize(writer, certificate.Export(X509ContentType.Pfx, string.Empty));
 		}
 	}
 }

@@ -48,9 +48,9 @@ internal sealed class CupsRequestHandler : ICupsRequestHandler
 				using var printer = printSystem.GetPrinter(jobInformation.PrinterName);
 				using var job = printer.GetJob(jobInformation.JobID);
 
-				FileInfo jobFilename = new(jobPath);
+				FileInfo jobFile = new(jobPath);
 
-				var jobOperation = printJobManager.Add(job, jobFilename);
+				var jobOperation = printJobManager.Add(job, jobFile);
 
 				return parser.SerializeResponse(new CupsJobOperation(jobOperation));
 			}
