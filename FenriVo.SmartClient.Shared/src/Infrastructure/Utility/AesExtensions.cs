@@ -37,7 +37,6 @@ public static class AesExtensions {
         using StreamReader resultReader = new StreamReader(readDecryptionStream);
 
         // Trailing null characters are removed because zero padding survives decryption as text.
-        string result = resultReader.ReadToEnd().TrimEnd('\0');
-        return result;
+        return resultReader.ReadToEnd().TrimEnd('\0');
     }
 }

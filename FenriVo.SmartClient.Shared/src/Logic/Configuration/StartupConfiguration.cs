@@ -8,6 +8,6 @@ public static class StartupConfiguration
     {
         // Configure certificate validation handler.
         System.Net.ServicePointManager.ServerCertificateValidationCallback +=
-            (RemoteCertificateValidationCallback)((_, _, _, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None);
+            (_, _, _, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
     }
 }

@@ -55,26 +55,26 @@ namespace FenriVo.SmartClient.Shared.WebApi.Filters
 			var login = query["login"].FirstOrDefault() ?? string.Empty;
 			var nonce = query["nonce"].FirstOrDefault() ?? string.Empty; // unique number
 			var unique = guid + login + nonce; // unique string
-			var signatures = query["signature"].FirstOrDefault();
+			var signature = query["signature"].FirstOrDefault();
 
 			var valid = Guid.TryParse(login, out var loginGuid) && loginGuid == peerUserId;
-			if (Guid.TryParse(guid, out var guidGuid) && guidGuid == peerUserId)
+			if (Guid.TryParse(guid, out var guidUserId) && guidUserId == peerUserId)
 			{
 				valid = true;
 			}
 
-			if (string.IsNullOrEmpty(unique) || string.IsNullOrEmpty(signatures) || !valid || UsedNumbers.Contains(nonce))
+			if (string.IsNullOrEmpty(unique) || string.IsNullOrEmpty(signature) || !valid || UsedNumbers.Contains(nonce))
 			{
 				context.Result = CreateUnauthorizedResult("Failed to validate request.");
 				return;
 			}
 
 			var uniqueBytes = Encoding.ASCII.GetBytes(unique);
-			byte[] signatureBytes, dec;
+			byte[] signatureBytes, decryptedSignature;
 			try
 			{
-				signatureBytes = Convert.FromBase64String(signatures);
-				dec = Decrypt(signatureBytes);
+				signatureBytes = Convert.FromBase64String(signature);
+				decryptedSignature = Decrypt(signatureBytes);
 			}
 			catch (Exception e) when (e is FormatException or Org.BouncyCastle.Crypto.CryptoException)
 			{
@@ -84,9 +84,9 @@ namespace FenriVo.SmartClient.Shared.WebApi.Filters
 
 			var hash = GenerateHash(uniqueBytes);
 
-			if (hash.Length == dec.Length)
+			if (hash.Length == decryptedSignature.Length)
 			{
-				if (!StructuralComparisons.StructuralEqualityComparer.Equals(hash, dec))
+				if (!StructuralComparisons.StructuralEqualityComparer.Equals(hash, decryptedSignature))
 				{
 					context.Result = CreateUnauthorizedResult("Invalid request 1.");
 				}

@@ -136,14 +136,14 @@ public sealed class Peer
 				return PeerLocation.ResetLocation();
 			}
 
-			var locationValue = this.Parameters[LocationOverrideParameterName];
+			var locationOverrideParameter = this.Parameters[LocationOverrideParameterName];
 
-			if (locationValue == null)
+			if (locationOverrideParameter == null)
 			{
 				return PeerLocation.WithoutLocationId();
 			}
 
-			return PeerLocation.WithLocationId(locationValue.Value);
+			return PeerLocation.WithLocationId(locationOverrideParameter.Value);
 		}
 
 		set

@@ -20,9 +20,7 @@ public sealed class DocumentServiceDetailListJsonConverter : JsonConverter
     /// <inheritdoc/>
     public override Boolean CanConvert(Type objectType)
     {
-        Boolean result = objectType == typeof(List<DocumentServiceDetail>);
-
-        return result;
+        return objectType == typeof(List<DocumentServiceDetail>);
     }
 
     /// <inheritdoc/>

@@ -81,8 +81,7 @@ internal sealed class UniflowOnlineRegistrationServer: IUniflowOnlineRegistratio
 				{ "canRegisterWithoutUser", forceGetUser ? "false" : "true" }
 			};
 
-		var result
-			= await this.httpService.PostAsync<SilentRegistrationRequest, AuthorizationResponse>(
+		return await this.httpService.PostAsync<SilentRegistrationRequest, AuthorizationResponse>(
 				GetManagementServerUri(
 					subPath: "nativeclientregistration",
 					query: queryParameters.ToQueryString(),
@@ -94,8 +93,6 @@ internal sealed class UniflowOnlineRegistrationServer: IUniflowOnlineRegistratio
 				DefaultTimeout,
 				cancellationToken
 			);
-
-		return result;
 	}
 
 	public async Task<AuthorizationResponse> SendRefreshAuthorizationRequestAsync(
@@ -108,8 +105,7 @@ internal sealed class UniflowOnlineRegistrationServer: IUniflowOnlineRegistratio
 
 		// No public API flag, so this goes under the authenticated api prefix with the access
 		// token as bearer.
-		var result
-			= await this.httpService.GetAsync<AuthorizationResponse>(
+		return await this.httpService.GetAsync<AuthorizationResponse>(
 				GetManagementServerUri(
 					subPath: "registration/newcredentials"
 				),
@@ -118,8 +114,6 @@ internal sealed class UniflowOnlineRegistrationServer: IUniflowOnlineRegistratio
 				DefaultTimeout,
 				cancellationToken
 			);
-
-		return result;
 	}
 
 

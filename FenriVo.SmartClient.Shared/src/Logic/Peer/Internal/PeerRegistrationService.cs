@@ -215,7 +215,7 @@ internal sealed class PeerRegistrationService : IPeerRegistrationService
 
     private async Task<PeersResponse> SendPeerRegistrationRequestAsync(Guid? userId, CancellationToken cancellationToken)
     {
-        PeersResponse response = await uniflowOnlineServer.SendPeerRegistrationRequestAsync(new PeersRequest
+        return await uniflowOnlineServer.SendPeerRegistrationRequestAsync(new PeersRequest
         {
             Peer =
             {
@@ -263,7 +263,6 @@ internal sealed class PeerRegistrationService : IPeerRegistrationService
                 }
             },
         }, cancellationToken);
-        return response;
     }
 
     /// <summary>

@@ -280,14 +280,14 @@ namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal
                     // A successful submission ends the selection loop.
                     break;
                 }
-                catch (IppSubmissionUnsupportedFinishingOptionsException exception4)
+                catch (IppSubmissionUnsupportedFinishingOptionsException exception)
                 {
-                    logger.Error(exception4, exception4.Message);
+                    logger.Error(exception, exception.Message);
                     state = DeviceSelectionState.SelectedPrinterDoesNotSupportFinishingOptions;
                 }
-                catch (ZeroTrustPrinterLockedException exception3)
+                catch (ZeroTrustPrinterLockedException exception)
                 {
-                    logger.Error(exception3, exception3.Message);
+                    logger.Error(exception, exception.Message);
                     state = DeviceSelectionState.SelectedPrinterIsLocked;
                 }
                 catch (ZeroTrustBlobUploadFailedException exception)
@@ -296,9 +296,9 @@ namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal
                     await SubmitAsSecurePrintJobAsync(job, cancellationToken);
                     break;
                 }
-                catch (Exception exception2) when (exception2 is not OperationCanceledException)
+                catch (Exception exception) when (exception is not OperationCanceledException)
                 {
-                    logger.Error(exception2, exception2.Message);
+                    logger.Error(exception, exception.Message);
                     state = DeviceSelectionState.SelectedPrinterNotReachable;
                 }
             }
@@ -310,8 +310,7 @@ namespace FenriVo.SmartClient.Shared.Logic.PrintJobSubmission.Internal
         /// </summary>
         private async Task SubmitAsSecurePrintJobAsync(IJob job, CancellationToken cancellationToken)
         {
-            MessageWindowState state = MessageWindowState.ConvertToSecurePrintJob;
-            if (await deviceSelectionWindowService.ShowMessageWindowAsync(job, state, cancellationToken) == MessageWindowAction.Cancel)
+            if (await deviceSelectionWindowService.ShowMessageWindowAsync(job, MessageWindowState.ConvertToSecurePrintJob, cancellationToken) == MessageWindowAction.Cancel)
             {
                 throw new OperationCanceledException();
             }

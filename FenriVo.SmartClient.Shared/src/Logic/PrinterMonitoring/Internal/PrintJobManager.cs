@@ -75,7 +75,7 @@ namespace FenriVo.SmartClient.Shared.Logic.PrinterMonitoring.Internal
                 logger.Info($"Print job {printJob.Id} has arrived on printer '{printerName}'.");
                 // Looked up by spooler id, not global id, since the global id is generated anew
                 // for each arrival.
-                var info = (PrintJobInfo)infos.Values.FirstOrDefault(i => printJob.Id.Equals(i.Id));
+                var info = infos.Values.FirstOrDefault(i => printJob.Id.Equals(i.Id));
 
                 // Pass through print job?
                 if (!printJob.IsActive || monitoringKind == PrinterMonitoringKind.NoMonitoring || monitoringKind == PrinterMonitoringKind.AccountingOnly && info != null)
@@ -208,18 +208,18 @@ namespace FenriVo.SmartClient.Shared.Logic.PrinterMonitoring.Internal
                 var printersByDescriptiveName = rawPrinters.Where(rp => rp == rawPrinters.First(p => GetPrinterKey(p) == GetPrinterKey(rp))).ToDictionary(p => GetPrinterKey(p), p => p);
                 var infosByPrinterName = infos.Values.GroupBy(k => k.PrinterName).ToDictionary(g => g.Key, g => g.ToList());
                 var orphanInfos = new List<PrintJobInfo>();
-                foreach (var (printerName, infos) in infosByPrinterName)
+                foreach (var (printerName, printerInfos) in infosByPrinterName)
                 {
                     if (!printersByDescriptiveName.ContainsKey(printerName))
                     {
-                        orphanInfos.AddRange(infos);
+                        orphanInfos.AddRange(printerInfos);
                         continue;
                     }
                     var printer = printersByDescriptiveName[printerName];
                     var printJobs = printer.GetAllJobs().ToDictionary(j => j.Id, j => j);
                     // An info is orphaned when its printer no longer lists the job or lists it as
                     // cancelled.
-                    orphanInfos.AddRange(infos.Where(jobInfo => !printJobs.ContainsKey(jobInfo.Id) || printJobs[jobInfo.Id].Status == PrintJobStatus.Cancelled));
+                    orphanInfos.AddRange(printerInfos.Where(jobInfo => !printJobs.ContainsKey(jobInfo.Id) || printJobs[jobInfo.Id].Status == PrintJobStatus.Cancelled));
                 }
                 if (orphanInfos.Any())
                     orphanInfos.ForEach(jobInfo => DeleteInfo(jobInfo));
@@ -271,7 +271,6 @@ namespace FenriVo.SmartClient.Shared.Logic.PrinterMonitoring.Internal
                         logger.Info($"Releasing print job {printJob.Id}...");
                         printJob.Release();
                     }
-                    Task _;
                     // Removal happens only on success; after a failure the spooler id stays in
                     // creationTasks and a later arrival is held as a duplicate.
                     creationTasks.TryRemove(info.Id, out _);

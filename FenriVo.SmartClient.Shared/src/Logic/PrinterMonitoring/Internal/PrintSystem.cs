@@ -52,8 +52,8 @@ namespace FenriVo.SmartClient.Shared.Logic.PrinterMonitoring.Internal
         /// </summary>
         public IPrinter? GetDefaultPrinter()
         {
-            var printPrinterHandle = Wrapper.Unwrap(() => PrintSystem_GetDefaultPrinter(this.handle));
-            return printPrinterHandle == IntPtr.Zero ? null : new Printer(printPrinterHandle);
+            var printerHandle = Wrapper.Unwrap(() => PrintSystem_GetDefaultPrinter(this.handle));
+            return printerHandle == IntPtr.Zero ? null : new Printer(printerHandle);
         }
         public IPrinters GetPrinters()
         {

@@ -252,11 +252,11 @@ internal sealed class PrinterMonitoringManager : IPrinterMonitoringManager
         {
             logger.Debug("Starting acquisition of printer monitoring configuration...");
 
-            var p = await uniflowOnlineServer.SendPrinterMonitoringConfigurationRequestAsync(cancellationToken);
+            var configurationResponse = await uniflowOnlineServer.SendPrinterMonitoringConfigurationRequestAsync(cancellationToken);
 
             logger.Info($"Successfully acquired printer monitoring configuration.");
 
-            EvaluatePrinterMonitoringResponse(p);
+            EvaluatePrinterMonitoringResponse(configurationResponse);
         }
         catch (OperationCanceledException)
         {

@@ -117,8 +117,7 @@ internal sealed class ResourceCatalogService : IResourceCatalogService
                 cancellationToken);
 
             // An empty or whitespace tag in the list throws and drops the lookup back to "en".
-            var result = partialLanguages.SupportedHelpIetfLanguageTags.Select(tag => new IsoLanguageTag(tag)).ToArray();
-            return result;
+            return partialLanguages.SupportedHelpIetfLanguageTags.Select(tag => new IsoLanguageTag(tag)).ToArray();
         }
         catch (Exception exception) when (exception is not OperationCanceledException)
         {

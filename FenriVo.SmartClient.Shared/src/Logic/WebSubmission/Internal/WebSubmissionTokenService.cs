@@ -52,7 +52,7 @@ internal sealed class WebSubmissionTokenService : ManagedResource, IWebSubmissio
     private readonly ILocalWebSubmissionConfiguration localWebSubmissionConfiguration;
     private readonly ILogger logger;
 
-    private readonly Uri protoculUri;
+    private readonly Uri protocolUri;
     private readonly Uri tokenUri;
     private readonly FormDataCollection tokenFormDataCollection;
     private readonly Uri registrationUri;
@@ -82,7 +82,7 @@ internal sealed class WebSubmissionTokenService : ManagedResource, IWebSubmissio
 
         // Same path as the token request; only the query differs, so the handshake and the token
         // post hit one endpoint.
-        protoculUri = new UriBuilder(this.webSubmissionConfiguration.Url)
+        protocolUri = new UriBuilder(this.webSubmissionConfiguration.Url)
         {
             Query = $"{ProtocolQueryKey}={Uri.EscapeDataString(ProtocolQueryValue)}",
         }.ExtendPath(TokenRequestPath)
@@ -167,18 +167,18 @@ internal sealed class WebSubmissionTokenService : ManagedResource, IWebSubmissio
 
     private async Task<bool> IsProtocolHandshakeAsync()
     {
-        string protoculResult = await httpService.GetAsync<string>(
-            protoculUri,
+        string protocolResult = await httpService.GetAsync<string>(
+            protocolUri,
             MediaTypeConfigurations.FormAndPlainTextMediaTypeConfiguration,
             DefaultHeaders,
             DefaultTimeout,
             cancellation.Token);
 
-        bool protocolCorrect = protoculResult == ExpectedProtocolResponse;
+        bool protocolCorrect = protocolResult == ExpectedProtocolResponse;
 
         if (!protocolCorrect)
         {
-            logger.Warn($"Protocol supported by {protoculUri} should be handshake, but is: {protoculResult}");
+            logger.Warn($"Protocol supported by {protocolUri} should be handshake, but is: {protocolResult}");
         }
 
         return protocolCorrect;

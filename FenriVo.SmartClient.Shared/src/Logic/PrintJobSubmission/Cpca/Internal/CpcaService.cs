@@ -43,7 +43,7 @@ public class CpcaService : ICpcaService
 
     private async Task WriteIntroAsync(ICpcaJobInformation jobInfo, Stream output)
     {
-        List<Packet> list =
+        List<Packet> packets =
         [
             new JobStart2(jobInfo.Username, jobInfo.Jobname, jobInfo.BoxNumber),
             SetJob.StartEndImpressionMode(),
@@ -54,38 +54,38 @@ public class CpcaService : ICpcaService
         // Collation is added whenever finishing is used or more than one copy is made.
         if (jobInfo.Stapling != Stapling.None || jobInfo.HolePunch != HolePunch.None || jobInfo.CopyCount > 1)
         {
-            list.Add(SetBinder.Collate());
+            packets.Add(SetBinder.Collate());
         }
 
         if (jobInfo.Stapling != Stapling.None || jobInfo.HolePunch != HolePunch.None)
         {
-            list.Add(SetBinder.FinishingOptions(jobInfo.Stapling, jobInfo.HolePunch));
+            packets.Add(SetBinder.FinishingOptions(jobInfo.Stapling, jobInfo.HolePunch));
         }
 
         if (jobInfo.HolePunch != HolePunch.None)
         {
-            list.Add(SetBinder.HoleCount(jobInfo.HolePunch));
+            packets.Add(SetBinder.HoleCount(jobInfo.HolePunch));
         }
 
-        list.Add(SetBinder.MediumCriterionDefault());
-        list.Add(SetBinder.Copies(jobInfo.CopyCount));
-        list.Add(new DocumentStart());
-        list.Add(SetDocument.FormatPdf());
-        list.Add(SetDocument.Color(jobInfo.ForceMonochrome));
-        list.Add(SetDocument.MediumDefault());
+        packets.Add(SetBinder.MediumCriterionDefault());
+        packets.Add(SetBinder.Copies(jobInfo.CopyCount));
+        packets.Add(new DocumentStart());
+        packets.Add(SetDocument.FormatPdf());
+        packets.Add(SetDocument.Color(jobInfo.ForceMonochrome));
+        packets.Add(SetDocument.MediumDefault());
 
         // Duplex and binding edge are sent only for two-sided modes; simplex sends neither.
         if (jobInfo.DuplexMode != DuplexMode.None)
         {
-            list.Add(SetDocument.Duplex());
-            list.Add(SetDocument.BindingEdge(jobInfo.DuplexMode));
+            packets.Add(SetDocument.Duplex());
+            packets.Add(SetDocument.BindingEdge(jobInfo.DuplexMode));
         }
 
-        list.Add(ExecuteMethod.PaperSizeAuto());
-        list.Add(ExecuteMethod.FitToMediaSizeOff());
+        packets.Add(ExecuteMethod.PaperSizeAuto());
+        packets.Add(ExecuteMethod.FitToMediaSizeOff());
 
-        // Each packet gets the next number in the order it appears in the list.
-        foreach (var e in list)
+        // Each packet gets the next number in the order it appears in the list of packets.
+        foreach (var e in packets)
         {
             e.SetBlockNumber(blockNumber);
             blockNumber++;
@@ -114,9 +114,9 @@ public class CpcaService : ICpcaService
 
             // All chunk headers share one block number; it is increased only after the whole
             // document is written.
-            Send m = new Send((ushort)thisChunk, iChunk == chunks - 1);
-            m.SetBlockNumber(blockNumber);
-            var bytes = m.GetBytes();
+            Send chunkHeader = new Send((ushort)thisChunk, iChunk == chunks - 1);
+            chunkHeader.SetBlockNumber(blockNumber);
+            var bytes = chunkHeader.GetBytes();
             await output.WriteAsync(bytes, 0, bytes.Length);
 
             // A single read may return fewer bytes than asked for, so reading repeats until the

@@ -68,10 +68,9 @@ internal sealed class ExecuteMethod : Packet
     {
         // Five leading zero bytes, followed by fixed marker bytes, then key and value, each with a
         // one-byte length.
-        byte[] array = new byte[5];
         return new[]
         {
-            array,
+            new byte[5],
             CpcaByteHelper.ConvertToOneByte(143),
             CpcaByteHelper.ConvertToTwoBytes(128),
 

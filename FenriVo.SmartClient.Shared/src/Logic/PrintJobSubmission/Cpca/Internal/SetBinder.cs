@@ -237,7 +237,7 @@ internal sealed class SetBinder : Packet
 
         public static FinishingEntry SaddleStitch()
         {
-            return new FinishingEntry(0x0E, 0xFF, 0xFFFF);
+            return new FinishingEntry(0x0E, CountAny, 0xFFFF);
         }
     }
 }

@@ -45,9 +45,9 @@ internal sealed class SetDocument : Packet
 
     public static SetDocument MediumDefault()
     {
-        var mediumCriterion = new Medium(new MediumBase.MediumId(0xFE, 0xFE, 0xFFFE),
+        var medium = new Medium(new MediumBase.MediumId(0xFE, 0xFE, 0xFFFE),
             new MediumBase.Size(0, 0), Medium.Orientation.Unknown);
-        var attribute = new AttributeWithoutSize(new AttributeId(2029), new AttributeData(mediumCriterion.Value));
+        var attribute = new AttributeWithoutSize(new AttributeId(2029), new AttributeData(medium.Value));
 
         return new SetDocument(attribute.Value);
     }

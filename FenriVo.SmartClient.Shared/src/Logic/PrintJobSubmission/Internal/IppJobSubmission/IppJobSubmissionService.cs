@@ -136,8 +136,7 @@ internal sealed class IppJobSubmissionService : IIppJobSubmissionService
         ];
         attributeGroups.Add(AttributeGroup.Job(jobAttributes.Where(attribute => attribute != null).ToArray()));
 
-        var request = new IppRequest(operationId, requestId, attributeGroups, job.Document);
-        return request;
+        return new IppRequest(operationId, requestId, attributeGroups, job.Document);
     }
 
     private async Task<Finishing[]> GetFinishingDefaultsAsync(IIppPrinter printer, CancellationToken cancellationToken)
