@@ -9,9 +9,9 @@ namespace FenriVo.SmartClient.Data.Configuration
         public static IUnityContainer RegisterCommonConfigurationData(this IUnityContainer container, RunMode runMode)
         {
             var flagProvider = new FlagProvider(
-                enableServicesController: (runMode == RunMode.SmartClientStandalone || runMode == RunMode.SmartClientWithIppForUniflowOnline),
+                enableServicesController: (runMode == RunMode.SmartClientForUniflowOnline || runMode == RunMode.SmartClientWithIppForUniflowOnline),
                 enableIppServices: ( runMode == RunMode.IppServerForUniflowServer),
-                enableSmartClientServices: (runMode == RunMode.SmartClientStandalone || runMode == RunMode.SmartClientWithIppForUniflowOnline),
+                enableSmartClientServices: (runMode == RunMode.SmartClientForUniflowOnline || runMode == RunMode.SmartClientWithIppForUniflowOnline),
                 enableIppController: (runMode == RunMode.IppServerForUniflowServer || runMode == RunMode.SmartClientWithIppForUniflowOnline),
                 enableUniversalOutputQueueViaIpp: (runMode == RunMode.SmartClientWithIppForUniflowOnline),
                 enableMonitorSecurePrintQueues: (runMode == RunMode.SmartClientForUniflowOnline));

@@ -34,12 +34,12 @@ namespace FenriVo.SmartClient.Logic.Implementation
                 SetBinder.BinderTypeBody(),
             };
             // Collate is sent whenever stapling, punching or more than one copy is requested.
-            bool binderOptionsRequired = jobInfo.Stapling != Immutable.Cpca.Stapling.NoStapling || jobInfo.HolePunch != Immutable.Cpca.HolePunch.None || jobInfo.CopyCount > 1;
+            bool binderOptionsRequired = jobInfo.Stapling != Immutable.Cpca.Stapling.None || jobInfo.HolePunch != Immutable.Cpca.HolePunch.None || jobInfo.CopyCount > 1;
             if (binderOptionsRequired)
             {
                 packets.Add(SetBinder.Collate());
             }
-            bool stapling = jobInfo.Stapling != Immutable.Cpca.Stapling.NoStapling;
+            bool stapling = jobInfo.Stapling != Immutable.Cpca.Stapling.None;
             bool punching = jobInfo.HolePunch != Immutable.Cpca.HolePunch.None;
             if (stapling || punching)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,7 +11,7 @@ namespace FenriVo.SmartClient.Logic.Implementation
     internal sealed partial class JobQueue
     {
         private readonly CancellationToken cancellationToken;
-        private readonly Queue<IJob> queue = new Queue<IJob>();
+        private readonly ConcurrentQueue<IJob> queue = new ConcurrentQueue<IJob>();
         private Task listenerTask;
 
         public JobQueue(Func<IJob, Task> listener, CancellationToken cancellationToken)
@@ -25,7 +26,8 @@ namespace FenriVo.SmartClient.Logic.Implementation
         public bool IsListening { get; private set; }
 
         /// <summary>
-        /// Jobs are added without a lock, while the listener reads them on another thread.
+        /// The queue is thread-safe, so jobs are added without a lock while the listener reads them on
+        /// another thread.
         /// </summary>
         public void Submit(IJob job)
         {

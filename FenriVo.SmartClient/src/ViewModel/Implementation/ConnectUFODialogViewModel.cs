@@ -29,8 +29,8 @@ namespace FenriVo.SmartClient.ViewModel.Implementation
             AuthorizeCommandStatus.Value = Abstraction.AuthorizeCommandStatus.InProgress;
             var authorizationSuccessful = peerAuthorizationService.RetrievedAuthorizationResponse(AuthorizationData);
             AuthorizeCommandStatus.Value = authorizationSuccessful
-                                               ? Abstraction.AuthorizeCommandStatus.Succeeded
-                                               : Abstraction.AuthorizeCommandStatus.Failed;
+                                               ? Abstraction.AuthorizeCommandStatus.Success
+                                               : Abstraction.AuthorizeCommandStatus.Failure;
         }
     }
 }
