@@ -59,6 +59,15 @@ public sealed class IppRuleTests : IDisposable
   }
 
   [Fact]
+  public async Task ValidateJobWithFidelity_AcceptsTheAttributesPrintJobTakes()
+  {
+    var response = await this.server.ServeAsync(new IppRequest(
+      OperationId.ValidateJob, new RequestId(1), [AttributeGroup.Operation(IppServer.OperationAttributes(Attribute.IppAttributeFidelity(true)))]));
+
+    Assert.Equal(StatusCode.SuccessfulOk, response.StatusCode);
+  }
+
+  [Fact]
   public async Task TruncatedRequest_FailsToDecode()
   {
     using var wire = new MemoryStream([1, 1, 0, 11, 0, 0]);

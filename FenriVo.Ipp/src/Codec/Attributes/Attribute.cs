@@ -664,7 +664,7 @@ namespace FenriVo.Ipp.Codec.Attributes
         //#endregion
 
         //#region output-device-document-state-reasons
-        public static Attribute OutputDeviceDocumentStateReasons(params string[] reasons) => new Attribute(AttributeName.OutputDeviceDocumentState,
+        public static Attribute OutputDeviceDocumentStateReasons(params string[] reasons) => new Attribute(AttributeName.OutputDeviceDocumentStateReasons,
             reasons.Select(reason => new KeywordValue(reason)).ToArray());
         //#endregion
         #endregion printer description attributes

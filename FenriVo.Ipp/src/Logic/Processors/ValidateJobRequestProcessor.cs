@@ -15,10 +15,10 @@ namespace FenriVo.Ipp.Logic.Processors
     public sealed class ValidateJobRequestProcessor : IRequestProcessor
     {
         /// <summary>
-        /// Empty list, so any attribute other than a group name is unsupported and fails validation
-        /// when fidelity is requested.
+        /// The attributes that Print-Job supports; any other fails validation when fidelity is
+        /// requested.
         /// </summary>
-        public List<AttributeName> SupportedAttributes { get; } = new List<AttributeName>();
+        public List<AttributeName> SupportedAttributes { get; } = new PrintJobRequestProcessor(null).SupportedAttributes;
 
         public Task<IppResponse> ProcessRequestAsync(IppRequest ippRequest)
         {
