@@ -1,4 +1,6 @@
 using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using FenriVo.Utility.System;
 
 namespace FenriVo.SmartClient.InterProcessCommunication.Shared.Sockets;
@@ -28,27 +30,35 @@ internal static class StreamExtensions
     {
         stream.ThrowIfNull(nameof(stream));
 
-        var content = string.Empty;
+        using var content = new MemoryStream();
         var isEnding = false;
 
+        // A message ends with the peer's end of sending or with a complete JSON document, whatever
+        // the size of the reads that carry it.
         while (!isEnding && !cancellationToken.IsCancellationRequested)
         {
             var buffer = new byte[ReadBufferSize];
             var amountRead = stream.Read(buffer, 0, ReadBufferSize);
 
-            if (amountRead < ReadBufferSize)
-            {
-                content += Encoding.UTF8.GetString(buffer, 0, amountRead);
-                isEnding = true;
-            }
-            else
-            {
-                content += Encoding.UTF8.GetString(buffer);
-            }
+            content.Write(buffer, 0, amountRead);
+            isEnding = amountRead == 0 || IsCompleteJson(Encoding.UTF8.GetString(content.GetBuffer(), 0, (int)content.Length));
         }
 
         cancellationToken.ThrowIfCancellationRequested();
 
-        return content;
+        return Encoding.UTF8.GetString(content.ToArray());
+    }
+
+    private static bool IsCompleteJson(string content)
+    {
+        try
+        {
+            JToken.Parse(content);
+            return true;
+        }
+        catch (JsonReaderException)
+        {
+            return false;
+        }
     }
 }
