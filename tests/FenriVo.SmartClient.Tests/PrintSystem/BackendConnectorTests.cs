@@ -37,9 +37,14 @@ public sealed class BackendConnectorTests(ITestOutputHelper output)
       return;
     }
     var local = Directory.CreateTempSubdirectory("backend-test-");
+    var configuration = AccountingUploadTests.SystemConfiguration(local);
+    // Info files left empty or cut short by a crash while they were written: the manager starts.
+    configuration.LocalPrintJobFolder.Create();
+    File.WriteAllText(Path.Combine(configuration.LocalPrintJobFolder.FullName, $"empty.{configuration.PrintJobInfoExtension}"), "");
+    File.WriteAllText(Path.Combine(configuration.LocalPrintJobFolder.FullName, $"cut.{configuration.PrintJobInfoExtension}"), """{"GlobalId":""");
     var container = new UnityContainer()
       .RegisterInstance<ILogger>(LogManager.CreateNullLogger())
-      .RegisterInstance(AccountingUploadTests.SystemConfiguration(local))
+      .RegisterInstance(configuration)
       .RegisterInstance(Fake<IPrinterMonitoringManager>.Of((member, args) => member == "GetMonitoringKind"
         ? ((IPrinter)args[0]).Name == Queue ? PrinterMonitoringKind.SecurePrint : PrinterMonitoringKind.NoMonitoring : null))
       .RegisterInstance(Fake<IAccountingUploadManager>.Of((_, _) => Task.CompletedTask))

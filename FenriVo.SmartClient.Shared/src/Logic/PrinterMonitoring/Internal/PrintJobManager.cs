@@ -190,12 +190,21 @@ namespace FenriVo.SmartClient.Shared.Logic.PrinterMonitoring.Internal
         private void Restore()
         {
             // Each info file is deserialized with the same converters used to write it; TryAdd
-            // keeps the first entry if two files share a global id.
+            // keeps the first entry if two files share a global id. An empty or unreadable file
+            // (left by a crash while writing) is skipped.
             foreach (var file in systemConfiguration.LocalPrintJobFolder.EnumerateFiles($"*.{systemConfiguration.PrintJobInfoExtension}"))
             {
-                using var reader = new JsonTextReader(file.OpenText());
-                var info = JsonSerializer.Create(jsonSerializerSettings).Deserialize<PrintJobInfo>(reader);
-                infos.TryAdd(info.GlobalId, info);
+                try
+                {
+                    using var reader = new JsonTextReader(file.OpenText());
+                    var info = JsonSerializer.Create(jsonSerializerSettings).Deserialize<PrintJobInfo>(reader);
+                    if (info != null)
+                        infos.TryAdd(info.GlobalId, info);
+                }
+                catch (JsonException exception)
+                {
+                    logger.Error(exception, $"Failed to restore print job info '{file.Name}': {exception.Message}");
+                }
             }
         }
         private void Synchronize()
@@ -410,8 +419,8 @@ namespace FenriVo.SmartClient.Shared.Logic.PrinterMonitoring.Internal
         }
         private void DeleteInfo(PrintJobInfo info)
         {
-            // TryRemove overwrites info with the removed entry, or null when absent.
-            infos.TryRemove(info.GlobalId, out info);
+            // The files are deleted even when another path has already removed the entry.
+            infos.TryRemove(info.GlobalId, out _);
             GetInfoFilePath(info.GlobalId).Delete();
             info.SpoolFilePath?.Delete();
         }
