@@ -65,6 +65,19 @@ public sealed class AppConfigurationTests : IDisposable
   }
 
   [Fact]
+  public void Writer_InTheWebSubmissionRunMode_WritesTheGlobalAndWebSubmissionConfiguration()
+  {
+    Assert.Equal(0, Install("direct"));
+    var args = Options("direct").Select(arg => arg == "SmartClientWithIppForUniflowOnline" ? "IppServerForUniflowServer" : arg)
+      .Concat(["--websubmission", "https://localhost/ws", "--websubmissionuploadcps", "true", "--websubmissionusehandshakeprotocol", "false"]).ToArray();
+
+    Assert.Equal(0, CommandLineOptions.ExecuteCommandLineApplication(args));
+
+    Assert.Contains("\"RunMode\":\"IppServerForUniflowServer\"", File.ReadAllText("/etc/smartclient/global.conf"));
+    Assert.Equal("""{"Url":"https://localhost/ws","UploadCps":true,"UseHandshakeProtocol":false}""", File.ReadAllText("/etc/smartclient/websubmission.conf"));
+  }
+
+  [Fact]
   public void Writer_WithoutInstallerId_Returns1AndWritesNothing()
   {
     var args = Options("direct").Where(arg => arg != "--installerid" && arg != InstallerId).ToArray();

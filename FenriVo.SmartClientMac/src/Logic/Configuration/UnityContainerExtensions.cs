@@ -105,13 +105,19 @@ public static class UnityContainerExtensions
 		container.RegisterFactory<IPeerConfiguration>(c =>
 			Internal.PeerConfiguration.CreateNew(c.Resolve<ISystemConfiguration>()), FactoryLifetime.Transient);
 
-		// These type registrations come after the factories and replace the IGlobalConfiguration
-		// factory, so the per-container type is the one resolved.
+		container.RegisterFactory<IPeerConfigurationUpdater>(c =>
+			Internal.PeerConfiguration.CreateNew(c.Resolve<ISystemConfiguration>()), FactoryLifetime.Transient);
+
+		// This type registration comes after the factories and replaces the IGlobalConfiguration
+		// factory, so the per-container type is the one resolved. The updaters are created anew, so
+		// that they save what they are given.
 		container.RegisterType<IGlobalConfiguration, Internal.GlobalConfiguration>(TypeLifetime.PerContainer);
-		container.RegisterType<IGlobalConfigurationUpdater, Internal.GlobalConfiguration>(TypeLifetime.PerContainer);
+		container.RegisterFactory<IGlobalConfigurationUpdater>(c =>
+			Internal.GlobalConfiguration.CreateNew(c.Resolve<ISystemConfiguration>()), FactoryLifetime.Transient);
 
 		container.RegisterType<IWebSubmissionConfiguration, Internal.WebSubmissionConfiguration>(TypeLifetime.PerContainer);
-		container.RegisterType<IWebSubmissionConfigurationUpdater, Internal.WebSubmissionConfiguration>(TypeLifetime.PerContainer);
+		container.RegisterFactory<IWebSubmissionConfigurationUpdater>(c =>
+			Internal.WebSubmissionConfiguration.CreateNew(c.Resolve<ISystemConfiguration>()), FactoryLifetime.Transient);
 
 		return container;
 	}
