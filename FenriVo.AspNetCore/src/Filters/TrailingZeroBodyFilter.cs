@@ -7,7 +7,6 @@ using FenriVo.Utility.Diagnostics;
 namespace FenriVo.AspNetCore.Filters
 {
     using System.IO;
-    using System.Text;
 
     /// <summary>
     /// A filter that removes trailing zeros from the body.
@@ -36,24 +35,27 @@ namespace FenriVo.AspNetCore.Filters
             var request = context.HttpContext.Request;
 
             // read the whole body, remove any trailing zeros from its end
-            using (var reader = new StreamReader(request.Body))
+            using (var body = new MemoryStream())
             {
-                // The whole body is read into memory as text, so empty bodies give an empty string
-                // and pass through unchanged.
-                var oldBody = reader.ReadToEnd();
-                // Only '\0' characters at the end are removed; zeros in the middle of the body
-                // stay.
-                var newBody = oldBody.TrimEnd(Zero);
+                // The whole body is read into memory as bytes, without a synchronous read that the
+                // server may forbid, so empty bodies give no bytes and pass through unchanged.
+                request.Body.CopyToAsync(body).GetAwaiter().GetResult();
+                var oldBody = body.ToArray();
+                // Only zero bytes at the end are removed; zeros in the middle of the body stay.
+                var newLength = oldBody.Length;
+                while (newLength > 0 && oldBody[newLength - 1] == Zero)
+                {
+                    newLength--;
+                }
 
-                if (oldBody.Length > newBody.Length)
+                if (oldBody.Length > newLength)
                 {
                     this.logger.LogDebug("Removed trailing zeros from body!");
                 }
 
-                // The new body is always re-encoded as UTF-8 and replaces the original stream,
-                // which the reader has already consumed and disposed, so later stages read from
-                // the start of this stream.
-                request.Body = new MemoryStream(Encoding.UTF8.GetBytes(newBody));
+                // The bytes are kept as they came, whatever their encoding, and replace the
+                // original stream, so later stages read from the start of this stream.
+                request.Body = new MemoryStream(oldBody, 0, newLength);
             }
         }
 
