@@ -58,7 +58,7 @@ namespace FenriVo.SmartClient.Logic.Implementation
 
             var duplexMode = jobInfo.DuplexMode;
             // Binding edge is sent only for duplex jobs; simplex jobs get neither packet.
-            if (duplexMode != Immutable.Cpca.DuplexMode.Simplex)
+            if (duplexMode != Immutable.Cpca.DuplexMode.None)
             {
                 packets.Add(SetDocument.Duplex());
                 packets.Add(SetDocument.BindingEdge(duplexMode));
